@@ -1,3 +1,4 @@
+using UnityEngine;
 /// <summary>
 /// Enter expects the actor as param[0]. An empty call throws, and a non-Actor argument leaves the
 /// state without an actor.

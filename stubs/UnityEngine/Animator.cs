@@ -1,0 +1,114 @@
+// Stand-in for UnityEngine.Animator (Unity engine): parameters, a current state name and clips (length + events) given in prefab data.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    // A clip as prefab data lists it: "clips": {"Shot": {"length": 1.0, "events": [{"time": 0.4, "function": "Shot"}]}}
+    public partial class AnimatorClip
+    {
+        public float length;
+        public List<AnimationEvent> events = new List<AnimationEvent>();
+    }
+
+    public partial class AnimationEvent
+    {
+        public float time;
+        public string function;
+        public string functionName { get => function; set => function = value; }
+    }
+
+    public partial struct AnimatorStateInfo
+    {
+        internal string name;
+        public float normalizedTime { get; internal set; }
+        public float length { get; internal set; }
+        public bool IsName(string n) => n == name || n == "Base Layer." + name;
+    }
+
+    public partial class Animator : Behaviour
+    {
+        public Dictionary<string, AnimatorClip> clips = new Dictionary<string, AnimatorClip>();
+        // Optional transitions from prefab data: "boolStates": {"Die=false": "player@Reborn"} plays that state when SetBool changes Die to false
+        public Dictionary<string, string> boolStates = new Dictionary<string, string>();
+        public string defaultState = "";
+        public float speed { get; set; } = 1f;
+
+        readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+        readonly Dictionary<string, int> ints = new Dictionary<string, int>();
+        readonly HashSet<string> triggers = new HashSet<string>();
+        string state;
+        AnimatorClip clip;
+        float time;
+        int nextEvent, generation;
+
+        public void SetBool(string name, bool value)
+        {
+            bool changed = GetBool(name) != value;
+            bools[name] = value;
+            if (changed && boolStates.TryGetValue(name + "=" + (value ? "true" : "false"), out string s)) Play(s);
+        }
+        public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
+        public void SetFloat(string name, float value) { floats[name] = value; }
+        public float GetFloat(string name) => floats.TryGetValue(name, out float v) ? v : 0f;
+        public void SetInteger(string name, int value) { ints[name] = value; }
+        public int GetInteger(string name) => ints.TryGetValue(name, out int v) ? v : 0;
+
+        // A trigger naming a clip starts it; other triggers stay set until reset
+        public void SetTrigger(string name)
+        {
+            if (clips != null && clips.ContainsKey(name)) Play(name);
+            else triggers.Add(name);
+        }
+        public void ResetTrigger(string name) { triggers.Remove(name); }
+
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
+        {
+            state = stateName;
+            generation++;
+            clip = null;
+            if (clips != null) clips.TryGetValue(stateName, out clip);
+            time = clip != null && normalizedTime > 0f ? normalizedTime * clip.length : 0f;
+            nextEvent = 0;
+            if (clip != null && clip.events != null)
+            {
+                clip.events.Sort((a, b) => a.time.CompareTo(b.time));
+                while (nextEvent < clip.events.Count && clip.events[nextEvent].time < time) nextEvent++;
+            }
+        }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            float len = clip != null ? clip.length : 0f;
+            return new AnimatorStateInfo { name = state ?? defaultState, length = len, normalizedTime = len > 0f ? time / len : 0f };
+        }
+
+        // Advances the current clip: fires its events as their times pass, then returns to the default state
+        internal void Step(float dt)
+        {
+            if (clip == null) return;
+            int gen = generation;
+            time += dt * speed;
+            while (clip.events != null && nextEvent < clip.events.Count && clip.events[nextEvent].time <= time)
+            {
+                AnimationEvent e = clip.events[nextEvent++];
+                if (!string.IsNullOrEmpty(e.function)) gameObject.SendMessage(e.function);
+                if (gen != generation || this == null) return; // an event started another state or destroyed us
+            }
+            if (time >= clip.length)
+            {
+                clip = null;
+                state = defaultState;
+            }
+        }
+    }
+
+    public static partial class EngineHost
+    {
+        static partial void StepAnimators(float dt)
+        {
+            foreach (Animator a in Object.FindObjectsOfType<Animator>())
+                if (a != null && a.enabled) a.Step(dt);
+        }
+    }
+}

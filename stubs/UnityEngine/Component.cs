@@ -1,0 +1,69 @@
+// Stand-in for UnityEngine.Component, Behaviour and MonoBehaviour (Unity engine): component lookups, enabled, coroutines and Invoke.
+using System;
+using System.Collections;
+
+namespace UnityEngine
+{
+    public partial class Component : Object
+    {
+        internal GameObject m_GameObject;
+
+        public GameObject gameObject => m_GameObject;
+        public Transform transform => m_GameObject?.m_Transform;
+        public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
+
+        public bool CompareTag(string t) => m_GameObject.tag == t;
+        public T GetComponent<T>() => m_GameObject.GetComponent<T>();
+        public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
+        public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
+        public T GetComponentInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentInChildren<T>(includeInactive);
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
+        public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>();
+        public void SendMessage(string methodName, object value = null) => m_GameObject.SendMessage(methodName, value);
+    }
+
+    public partial class Behaviour : Component
+    {
+        internal bool m_Enabled = true;
+
+        public bool enabled
+        {
+            get { return m_Enabled; }
+            set
+            {
+                if (m_Enabled == value) return;
+                m_Enabled = value;
+                if (this is MonoBehaviour mb) EngineHost.RefreshBehaviour(mb);
+            }
+        }
+
+        public bool isActiveAndEnabled => m_Enabled && m_GameObject != null && m_GameObject.activeInHierarchy;
+    }
+
+    public partial class MonoBehaviour : Behaviour
+    {
+        internal bool m_Awoken, m_Live, m_Started, m_HasCoroutines;
+
+        public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartCoroutine(this, routine);
+
+        public void StopCoroutine(Coroutine routine)
+        {
+            if (routine != null && routine.m_Owner == this) routine.m_Done = true;
+        }
+
+        public void StopCoroutine(IEnumerator routine)
+        {
+            foreach (Coroutine c in EngineHost.s_Coroutines)
+                if (c.m_Owner == this && c.m_Routine == routine) c.m_Done = true;
+        }
+
+        public void StopAllCoroutines() => EngineHost.StopCoroutines(this);
+
+        public void Invoke(string methodName, float time) => EngineHost.AddInvoke(this, methodName, time, -1f);
+        public void InvokeRepeating(string methodName, float time, float repeatRate) => EngineHost.AddInvoke(this, methodName, time, repeatRate);
+        public void CancelInvoke() => EngineHost.CancelInvoke(this, null);
+        public void CancelInvoke(string methodName) => EngineHost.CancelInvoke(this, methodName);
+        public bool IsInvoking() => EngineHost.IsInvoking(this, null);
+        public bool IsInvoking(string methodName) => EngineHost.IsInvoking(this, methodName);
+    }
+}

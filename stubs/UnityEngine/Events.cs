@@ -1,0 +1,22 @@
+// Stand-in for UnityEngine.Events (Unity engine): runtime listeners called in order.
+using System.Collections.Generic;
+
+namespace UnityEngine.Events;
+
+public delegate void UnityAction();
+public delegate void UnityAction<T0>(T0 arg0);
+
+public partial class UnityEvent
+{
+    readonly List<UnityAction> m_Calls = new List<UnityAction>();
+
+    public void AddListener(UnityAction call) { m_Calls.Add(call); }
+    public void RemoveListener(UnityAction call) { m_Calls.Remove(call); }
+    public void RemoveAllListeners() { m_Calls.Clear(); }
+
+    // Calls a snapshot, so listeners may add or remove listeners while it runs.
+    public void Invoke()
+    {
+        foreach (UnityAction call in m_Calls.ToArray()) call();
+    }
+}

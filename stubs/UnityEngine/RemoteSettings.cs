@@ -1,0 +1,44 @@
+// Stand-in for RemoteSettings (Unity engine): no server; values come from Set (host/tests), otherwise the defaults.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+
+namespace UnityEngine;
+
+public static partial class RemoteSettings
+{
+    public delegate void UpdatedEventHandler();
+
+    public static event UpdatedEventHandler Updated;
+
+    static readonly Dictionary<string, object> s_Values = new Dictionary<string, object>();
+
+    public static void Set(string key, object value) { s_Values[key] = value; }
+    public static bool HasKey(string key) { return s_Values.ContainsKey(key); }
+
+    // Raises Updated at once with the values set so far.
+    public static void ForceUpdate()
+    {
+        if (Updated != null) Updated();
+    }
+
+    public static int GetInt(string key, int defaultValue = 0)
+    {
+        return s_Values.TryGetValue(key, out object v) ? Convert.ToInt32(v, CultureInfo.InvariantCulture) : defaultValue;
+    }
+
+    public static float GetFloat(string key, float defaultValue = 0f)
+    {
+        return s_Values.TryGetValue(key, out object v) ? Convert.ToSingle(v, CultureInfo.InvariantCulture) : defaultValue;
+    }
+
+    public static bool GetBool(string key, bool defaultValue = false)
+    {
+        return s_Values.TryGetValue(key, out object v) ? Convert.ToBoolean(v, CultureInfo.InvariantCulture) : defaultValue;
+    }
+
+    public static string GetString(string key, string defaultValue = "")
+    {
+        return s_Values.TryGetValue(key, out object v) ? Convert.ToString(v, CultureInfo.InvariantCulture) : defaultValue;
+    }
+}

@@ -1,0 +1,58 @@
+// Stand-in for Social and UnityEngine.SocialPlatforms (Unity engine): a local sign-in that succeeds at once; reports are printed and kept.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using UnityEngine.SocialPlatforms;
+
+namespace UnityEngine.SocialPlatforms
+{
+    public interface ILocalUser
+    {
+        void Authenticate(Action<bool> callback);
+        bool authenticated { get; }
+        string userName { get; }
+    }
+}
+
+namespace UnityEngine
+{
+    public static partial class Social
+    {
+        // Every report line, in order, for the host and tests.
+        public static readonly List<string> reports = new List<string>();
+
+        public static ILocalUser localUser { get; } = new LocalUser();
+
+        public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
+        {
+            Report("achievement " + achievementID + " " + progress.ToString(CultureInfo.InvariantCulture), callback);
+        }
+
+        public static void ReportScore(long score, string board, Action<bool> callback)
+        {
+            Report("score " + board + " " + score.ToString(CultureInfo.InvariantCulture), callback);
+        }
+
+        public static void ShowAchievementsUI() { Console.WriteLine("achievement show"); }
+
+        static void Report(string line, Action<bool> callback)
+        {
+            reports.Add(line);
+            Console.WriteLine(line);
+            if (callback != null) callback(true);
+        }
+
+        class LocalUser : ILocalUser
+        {
+            public bool authenticated { get; private set; }
+            public string userName => "local";
+
+            public void Authenticate(Action<bool> callback)
+            {
+                authenticated = true;
+                Console.WriteLine("social authenticated");
+                if (callback != null) callback(true);
+            }
+        }
+    }
+}
