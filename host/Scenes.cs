@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 namespace Host
 {
-    static class Scenes
+    public static class Scenes
     {
         // Background gradients (top, middle, bottom colour keys at times 0, 0.5, 1), one per colour index.
         static readonly float[,] sColors =

@@ -14,6 +14,7 @@ public class LoadingScene : MonoBehaviour
     /// </summary>
     public static void GotoScene(string scene, string loadingScene = null)
     {
+        Debug.Log("GotoScene " + scene + (string.IsNullOrEmpty(loadingScene) ? "" : " through " + loadingScene));
         if (string.IsNullOrEmpty(loadingScene))
         {
             sTargetScene = null;

@@ -19,6 +19,7 @@ public static partial class RemoteSettings
     // Raises Updated at once with the values set so far.
     public static void ForceUpdate()
     {
+        Console.WriteLine("remote settings update");
         if (Updated != null) Updated();
     }
 
