@@ -44,6 +44,7 @@ namespace Host
             cam.transform.localEulerAngles = new Vector3(90, 0, 0);
             cam.AddComponent<Camera>().fieldOfView = 40;
             cam.AddComponent<ScreenShot>();
+            cam.AddComponent<CameraFog>().m = Resources.Load<Material>("Entities/Materials/CameraFog");
 
             GameObject bg = Child(cam, "BG");
             bg.AddComponent<MeshRenderer>();

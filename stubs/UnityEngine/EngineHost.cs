@@ -33,6 +33,7 @@ namespace UnityEngine
         static partial void SimulatePhysics(float step);
         static partial void StepAnimators(float dt);
         static partial void StepTweens(float dt, float unscaledDt);
+        static partial void RenderImages();
 
         public static void RegisterScene(string name, Action build) => s_Scenes[name] = build;
         internal static bool HasScene(string name) => s_Scenes.ContainsKey(name);
@@ -69,6 +70,7 @@ namespace UnityEngine
             RunInvokes();
             RunCoroutines(0);
             StepAnimators(Time.s_Delta);
+            RenderImages();
             RunCoroutines(2);
             ProcessDestroys();
             if (s_PendingScene != null)
