@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 /// <summary>
@@ -108,5 +109,34 @@ public class ItemTests
         Assert.Contains("player hit wall", run.Look(1));
         Assert.Equal(new[] { 3.7f, 1.5f }, Player(run, 2));
         Assert.DoesNotContain("G", Map(run, 2));
+    }
+
+    [Fact]
+    public void BombBlastSparesAGuardBehindAWall()
+    {
+        // No layout puts a guard in a blast behind a wall: two still guards 1.8 either side of a
+        // bomb, a wall between the bomb and the right one, and a stand-in player to set it off.
+        GameScene.Boot();
+        GameObject layer = new GameObject("ItemTestLayer");
+        GameObject Make(string path, float x)
+        {
+            GameObject go = CandyUtils.InstantiatePrefab("Entities/Prefabs/" + path, layer);
+            go.transform.position = new Vector3(x, 0, 40);
+            return go;
+        }
+        GameObject bomb = Make("Item_Boom", 0), open = Make("Guard", -1.8f), hidden = Make("Guard", 1.8f);
+        Make("Wall", 0.9f);
+        GameObject toucher = new GameObject("Toucher") { tag = "Player" };
+        toucher.AddComponent<Rigidbody>().isKinematic = true;
+        toucher.AddComponent<SphereCollider>().radius = 0.3f;
+        toucher.transform.position = new Vector3(0, 0, 40);
+        GameScene.Run(1.9f);
+        Assert.True(bomb);
+        GameScene.Run(2.2f);
+        Assert.False(bomb);
+        Assert.False(open);
+        Assert.True(hidden);
+        UnityEngine.Object.Destroy(layer);
+        UnityEngine.Object.Destroy(toucher);
     }
 }
