@@ -37,7 +37,7 @@ public class ItemTests
     [Fact]
     public void BombGoesOffTwoSecondsAfterTouchAndKillsPlayerAndGuardInBlast()
     {
-        // Level 3: the bomb at (3.5, -1.5) is touched at about 1.65 s into the stroke right.
+        // Level 3: the bomb at (3.5, -1.5) is touched 1.65 s into the stroke right; the first look is 1.8 s later.
         var run = Level(3);
         run.Play("wait 2;" + Go(Right, "1.8") + Go("740 700", "0.15") + "wait 1.4;look;wait 0.4;look;wait 2;look");
         Assert.DoesNotContain("hitInfo", run.Output.Split("== look ==")[0]);
@@ -50,7 +50,7 @@ public class ItemTests
     }
 
     [Fact]
-    public void SpikeRisesHalfASecondAfterTouchKillsWhoStaysAndReArms()
+    public void SpikeRisesAfterTouchKillsWhoStaysAndReArms()
     {
         // Level 4: the spike at (0.5, -0.5), reached from the right while the guard is far.
         var run = Level(4);
