@@ -70,6 +70,17 @@ namespace Host
                 Vector3 pos = player.transform.position;
                 Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "player {0:0.00} {1:0.00}", pos.x, pos.z));
             }
+            // A guard's light once its colour was changed (red on sight, back on reborn, off on death).
+            MaterialPropertyBlock block = new MaterialPropertyBlock();
+            foreach (Guard guard in layer.GetComponentsInChildren<Guard>())
+            {
+                if (guard.order != 0)
+                    continue;
+                guard.transform.Find("Light").GetComponent<MeshRenderer>().GetPropertyBlock(block);
+                Color c = block.GetColor("_Color");
+                if (c != new Color(0, 0, 0, 0))
+                    Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "guard light {0:0.00} {1:0.00} {2:0.00} {3:0.00}", c.r, c.g, c.b, c.a));
+            }
         }
 
         // One letter per ObjectType from Empty (100) on; a guard's waypoints (order > 0) show as ground.
