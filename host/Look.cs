@@ -29,7 +29,11 @@ namespace Host
                             line.Append(" \"").Append(text.text).Append('"');
                     foreach (Button button in t.GetComponentsInChildren<Button>())
                         if (button.enabled)
-                            line.Append(" [").Append(button.name).Append(']');
+                        {
+                            // A button with an icon shows its sprite's name (the setting toggles).
+                            Image icon = button.GetComponent<Image>();
+                            line.Append(" [").Append(button.name).Append(icon && icon.sprite ? " " + icon.sprite.name : "").Append(']');
+                        }
                     Console.WriteLine(line);
                 }
             }
