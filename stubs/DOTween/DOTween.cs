@@ -58,16 +58,6 @@ namespace DG.Tweening
             return count;
         }
 
-        public static int KillAll(bool complete = false)
-        {
-            Tween[] all = tweens.ToArray();
-            foreach (Tween t in all)
-            {
-                Kill(t, complete);
-            }
-            return all.Length;
-        }
-
         static void Kill(Tween t, bool complete)
         {
             if (t.killed)
