@@ -59,6 +59,7 @@ public class LevelTests
         {
             Application.logMessageReceived -= log;
             UseTypeA(true);
+            PlayerPrefs.SetInt("CurrentLevel", 1);
         }
     }
 
