@@ -465,14 +465,14 @@ public class Player : ObjectBase {
 		isInvincible = true;
 
 		CandyUtils.FindGameObject(gameObject, "PlayerShell").SetActive(true);
-		// Invincibility lasts invincibleTime, 3 s; PlayerShell is switched on here and not off in
-		// UnInvincible.
+		// Invincibility lasts invincibleTime, 3 s; PlayerShell shows while it lasts.
 		Invoke("UnInvincible", invincibleTime);
 	}
 
 	public void UnInvincible()
 	{
 		isInvincible = false;
+		CandyUtils.FindGameObject(gameObject, "PlayerShell").SetActive(false);
 	}
 
 	public void PrepareShot(ItemCannon cannon)

@@ -128,6 +128,19 @@ public class LoseTests
     }
 
     [Fact]
+    public void RebornShellShowsOnlyWhileInvincible()
+    {
+        GameScene.Boot();
+        GameScene.Run(1);
+        Player player = LevelManager.Instance.player;
+        GameObject shell = CandyUtils.FindGameObject(player.gameObject, "PlayerShell");
+        player.Reborn();
+        Assert.True(shell.activeSelf);
+        GameScene.Run(3.1f);
+        Assert.False(shell.activeSelf);
+    }
+
+    [Fact]
     public void RebornsAndRetriesCountTogetherTowardSkip()
     {
         GameScene.Boot();
