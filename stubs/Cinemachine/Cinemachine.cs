@@ -7,12 +7,11 @@ namespace Cinemachine
     public struct LensSettings
     {
         public float FieldOfView;
-        public float OrthographicSize;
     }
 
     public class CinemachineVirtualCamera : MonoBehaviour
     {
-        public LensSettings m_Lens = new LensSettings { FieldOfView = 60f, OrthographicSize = 5f };
+        public LensSettings m_Lens = new LensSettings { FieldOfView = 60f };
 
         // The pipeline stage of type T on this object or below it (the scene puts the noise stage on
         // the camera object itself).

@@ -14,14 +14,11 @@ namespace UnityEngine
     {
         public float time;
         public string function;
-        public string functionName { get => function; set => function = value; }
     }
 
     public partial struct AnimatorStateInfo
     {
         internal string name;
-        public float normalizedTime { get; internal set; }
-        public float length { get; internal set; }
         public bool IsName(string n) => n == name || n == "Base Layer." + name;
     }
 
@@ -34,9 +31,6 @@ namespace UnityEngine
         public float speed { get; set; } = 1f;
 
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        readonly Dictionary<string, int> ints = new Dictionary<string, int>();
-        readonly HashSet<string> triggers = new HashSet<string>();
         string state;
         AnimatorClip clip;
         float time;
@@ -49,18 +43,12 @@ namespace UnityEngine
             if (changed && boolStates.TryGetValue(name + "=" + (value ? "true" : "false"), out string s)) Play(s);
         }
         public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
-        public void SetFloat(string name, float value) { floats[name] = value; }
-        public float GetFloat(string name) => floats.TryGetValue(name, out float v) ? v : 0f;
-        public void SetInteger(string name, int value) { ints[name] = value; }
-        public int GetInteger(string name) => ints.TryGetValue(name, out int v) ? v : 0;
 
-        // A trigger naming a clip starts it; other triggers stay set until reset
+        // A trigger naming a clip starts it
         public void SetTrigger(string name)
         {
             if (clips != null && clips.ContainsKey(name)) Play(name);
-            else triggers.Add(name);
         }
-        public void ResetTrigger(string name) { triggers.Remove(name); }
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
@@ -79,8 +67,7 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            float len = clip != null ? clip.length : 0f;
-            return new AnimatorStateInfo { name = state ?? defaultState, length = len, normalizedTime = len > 0f ? time / len : 0f };
+            return new AnimatorStateInfo { name = state ?? defaultState };
         }
 
         // Advances the current clip: fires its events as their times pass, then returns to the default state

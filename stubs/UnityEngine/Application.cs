@@ -5,9 +5,9 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum LogType { Error, Warning = 2, Log, Exception }
 
-    public enum SystemLanguage { Chinese = 6, English = 10, Unknown = 43 }
+    public enum SystemLanguage { Chinese = 6, English = 10 }
 
     public static partial class Application
     {
@@ -16,7 +16,6 @@ namespace UnityEngine
         public static event Action quitting;
 
         public static bool isEditor { get; set; }
-        public static bool isPlaying => true;
         public static int targetFrameRate { get; set; } = -1;
         public static string persistentDataPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "PersistentData");
         public static string streamingAssetsPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
@@ -36,10 +35,9 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Return = 13, Escape = 27, Space = 32,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        A = 97, D = 100, S = 115, W = 119,
         UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12
+        F2 = 283, F3, F5 = 286, F10 = 291
     }
 
     // Keys the host presses: down during the next frame, up the frame after.

@@ -262,9 +262,6 @@ namespace UnityEngine
                 if (t.owner == mb && (method == null || t.method == method)) t.dead = true;
         }
 
-        internal static bool IsInvoking(MonoBehaviour mb, string method) =>
-            s_Invokes.Exists(t => !t.dead && t.owner == mb && (method == null || t.method == method));
-
         static void RunInvokes()
         {
             foreach (InvokeTimer t in s_Invokes.ToArray())
@@ -369,11 +366,7 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float deltaTime => s_InFixed ? fixedDeltaTime : s_Delta;
-        public static float time => (float)(s_InFixed ? s_FixedTime : s_Time);
-        public static float fixedTime => (float)s_FixedTime;
         public static float unscaledDeltaTime => (float)(1.0 / 60.0);
-        public static float unscaledTime => (float)s_Unscaled;
         public static float realtimeSinceStartup => (float)s_Unscaled;
-        public static int frameCount => EngineHost.s_Frame;
     }
 }

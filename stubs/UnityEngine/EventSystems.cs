@@ -26,7 +26,7 @@ public partial class BaseEventData
 
 public partial class PointerEventData : BaseEventData
 {
-    public enum InputButton { Left, Right, Middle }
+    public enum InputButton { Left }
 
     public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
@@ -35,6 +35,5 @@ public partial class PointerEventData : BaseEventData
     public Vector2 pressPosition { get; set; }
     public GameObject pointerEnter { get; set; }
     public GameObject pointerPress { get; set; }
-    public int pointerId { get; set; }
     public InputButton button { get; set; }
 }

@@ -11,10 +11,8 @@ public partial class UnityEvent
     readonly List<UnityAction> m_Calls = new List<UnityAction>();
 
     public void AddListener(UnityAction call) { m_Calls.Add(call); }
-    public void RemoveListener(UnityAction call) { m_Calls.Remove(call); }
-    public void RemoveAllListeners() { m_Calls.Clear(); }
 
-    // Calls a snapshot, so listeners may add or remove listeners while it runs.
+    // Calls a snapshot, so listeners may add listeners while it runs.
     public void Invoke()
     {
         foreach (UnityAction call in m_Calls.ToArray()) call();

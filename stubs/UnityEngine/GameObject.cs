@@ -55,8 +55,6 @@ namespace UnityEngine
             EngineHost.Refresh(this);
         }
 
-        public bool CompareTag(string t) => tag == t;
-
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
         public Component AddComponent(Type type)

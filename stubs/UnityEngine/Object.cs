@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.Object (Unity engine): names, unique ids, Unity's null rule for destroyed objects, Destroy, Find.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -17,7 +16,6 @@ namespace UnityEngine
             set { if (this is Component c && c.m_GameObject != null) c.m_GameObject.m_Name = value; else m_Name = value; }
         }
 
-        public int GetInstanceID() => instanceId;
         public override int GetHashCode() => instanceId;
         public override string ToString() => name + " (" + GetType().FullName + ")";
 
@@ -33,7 +31,6 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) => EngineHost.Destroy(obj, 0f);
         public static void Destroy(Object obj, float t) => EngineHost.Destroy(obj, t);
-        public static void DestroyImmediate(Object obj) => EngineHost.DestroyNow(obj);
 
         public static void DontDestroyOnLoad(Object target)
         {

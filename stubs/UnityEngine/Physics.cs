@@ -4,15 +4,14 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
+    public enum RigidbodyInterpolation { None }
     public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
-    public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
-    public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic, ContinuousSpeculative }
     [Flags]
     public enum RigidbodyConstraints
     {
-        None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
+        FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
         FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-        FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+        FreezeRotation = 112
     }
 
     public partial class Rigidbody : Component
@@ -20,15 +19,9 @@ namespace UnityEngine
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
         public bool isKinematic { get; set; }
-        public bool useGravity { get; set; } = true; // no gravity here
         public float mass { get; set; } = 1f;
         public float drag { get; set; }
-        public float angularDrag { get; set; } = 0.05f;
-        public RigidbodyInterpolation interpolation { get; set; }
         public RigidbodyConstraints constraints { get; set; }
-        public CollisionDetectionMode collisionDetectionMode { get; set; }
-        public Vector3 position { get => transform.position; set => transform.position = value; }
-        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
 
         // AddForce takes effect in the next simulation step, as in Unity
         Vector3 pendingDv, pendingAccel;
@@ -45,9 +38,6 @@ namespace UnityEngine
                 default: pendingDv += f; break;
             }
         }
-
-        public void MovePosition(Vector3 p) { transform.position = p; }
-        public void MoveRotation(Quaternion q) { transform.rotation = q; }
 
         internal Vector3 Constrain(Vector3 v)
         {
@@ -105,17 +95,13 @@ namespace UnityEngine
     public partial class Collision
     {
         public Collider collider { get; internal set; }
-        public Rigidbody rigidbody => collider.attachedRigidbody;
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
-        public Vector3 relativeVelocity { get; internal set; }
     }
 
     public partial struct RaycastHit
     {
-        public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
-        public float distance { get; set; }
         public Collider collider { get; set; }
         public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
         // Unity: the rigidbody's transform when there is one, else the collider's
@@ -319,20 +305,12 @@ namespace UnityEngine
         {
             if (!self.Live || !other.Live) return;
             object arg = other;
-            if (!trigger)
-            {
-                Rigidbody rs = self.attachedRigidbody, ro = other.attachedRigidbody;
-                Vector3 rel = (ro != null ? ro.velocity : Vector3.zero) - (rs != null ? rs.velocity : Vector3.zero);
-                arg = new Collision { collider = other, relativeVelocity = rel };
-            }
+            if (!trigger) arg = new Collision { collider = other };
             GameObject go = self.gameObject;
             Rigidbody rb = self.attachedRigidbody;
             go.SendMessage(message, arg);
             if (rb != null && rb.gameObject != go && rb.gameObject != null) rb.gameObject.SendMessage(message, arg);
         }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity) =>
-            Raycast(origin, direction, out RaycastHit _, maxDistance);
 
         // First solid collider along the ray; one the ray starts inside is ignored
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity)
@@ -348,7 +326,7 @@ namespace UnityEngine
                 if (RayShape(s, origin, dir, best, out float t, out Vector3 n))
                 {
                     best = t; found = true;
-                    hitInfo = new RaycastHit { collider = s.c, distance = t, point = origin + dir * t, normal = n };
+                    hitInfo = new RaycastHit { collider = s.c, normal = n };
                 }
             }
             return found;

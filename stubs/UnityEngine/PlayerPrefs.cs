@@ -46,25 +46,15 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) => Set(Data.ints, key, value);
-        public static void SetFloat(string key, float value) => Set(Data.floats, key, value);
         public static void SetString(string key, string value) => Set(Data.strings, key, value ?? "");
         public static int GetInt(string key, int defaultValue = 0) => Data.ints.TryGetValue(key, out int v) ? v : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => Data.floats.TryGetValue(key, out float v) ? v : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Data.strings.TryGetValue(key, out string v) ? v : defaultValue;
-        public static bool HasKey(string key) => Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key);
         public static void DeleteKey(string key) => DeleteKey(key, true);
 
         static void DeleteKey(string key, bool save)
         {
             bool removed = Data.ints.Remove(key) | Data.floats.Remove(key) | Data.strings.Remove(key);
             if (removed && save) Save();
-        }
-
-        public static void DeleteAll()
-        {
-            s_Store = new Store();
-            s_Path = FilePath;
-            Save();
         }
     }
 }

@@ -14,7 +14,6 @@ public static partial class RemoteSettings
     static readonly Dictionary<string, object> s_Values = new Dictionary<string, object>();
 
     public static void Set(string key, object value) { s_Values[key] = value; }
-    public static bool HasKey(string key) { return s_Values.ContainsKey(key); }
 
     // Raises Updated at once with the values set so far.
     public static void ForceUpdate()
@@ -28,18 +27,8 @@ public static partial class RemoteSettings
         return s_Values.TryGetValue(key, out object v) ? Convert.ToInt32(v, CultureInfo.InvariantCulture) : defaultValue;
     }
 
-    public static float GetFloat(string key, float defaultValue = 0f)
-    {
-        return s_Values.TryGetValue(key, out object v) ? Convert.ToSingle(v, CultureInfo.InvariantCulture) : defaultValue;
-    }
-
     public static bool GetBool(string key, bool defaultValue = false)
     {
         return s_Values.TryGetValue(key, out object v) ? Convert.ToBoolean(v, CultureInfo.InvariantCulture) : defaultValue;
-    }
-
-    public static string GetString(string key, string defaultValue = "")
-    {
-        return s_Values.TryGetValue(key, out object v) ? Convert.ToString(v, CultureInfo.InvariantCulture) : defaultValue;
     }
 }

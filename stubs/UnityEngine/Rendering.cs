@@ -38,9 +38,7 @@ public partial class Material : Object
         m_Props.CopyFrom(source.m_Props);
     }
 
-    public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
     public void SetColor(string name, Color value) => m_Props.SetColor(name, value);
-    public Color GetColor(string name) => m_Props.GetColor(name);
     public void SetFloat(string name, float value) => m_Props.SetFloat(name, value);
     public float GetFloat(string name) => m_Props.GetFloat(name);
 }
@@ -72,16 +70,6 @@ public partial class Renderer : Component
 
     // Like Unity, reading material(s) gives this renderer its own copies of shared materials.
     public Material material { get => m_Materials.Length > 0 ? Own(0) : null; set => sharedMaterial = value; }
-
-    public Material[] materials
-    {
-        get
-        {
-            for (int i = 0; i < m_Materials.Length; i++) Own(i);
-            return sharedMaterials;
-        }
-        set => sharedMaterials = value;
-    }
 
     Material Own(int i)
     {
@@ -115,7 +103,6 @@ public partial class MeshRenderer : Renderer { }
 
 public partial class SpriteRenderer : Renderer
 {
-    public Sprite sprite { get; set; }
     public Color color { get; set; } = Color.white;
 }
 
@@ -125,7 +112,6 @@ public partial class LineRenderer : Renderer
 
     public bool loop { get; set; }
     public int positionCount { get => m_Positions.Length; set => Array.Resize(ref m_Positions, Math.Max(0, value)); }
-    public Vector3 GetPosition(int index) => m_Positions[index];
 
     // Sets the first positionCount points; the count is not changed (Unity's rule).
     public void SetPositions(Vector3[] positions) =>
@@ -136,8 +122,6 @@ public partial class TrailRenderer : Renderer
 {
     Gradient m_Gradient = new Gradient();
 
-    public float time { get; set; } = 5f;
-    public bool emitting { get; set; } = true;
     // Copied in and out, as in Unity.
     public Gradient colorGradient { get => m_Gradient.Copy(); set => m_Gradient = (value ?? new Gradient()).Copy(); }
 
@@ -149,15 +133,11 @@ public partial class ParticleSystem : Component
 {
     MinMaxGradient m_StartColor = Color.white;
 
-    public bool isPlaying { get; private set; }
     public MainModule main => new MainModule(this);
 
-    public void Play(bool withChildren = true) { foreach (var ps in Family(withChildren)) ps.isPlaying = true; }
-    public void Stop(bool withChildren = true) { foreach (var ps in Family(withChildren)) ps.isPlaying = false; }
-    // No particles are kept.
-    public void Clear() { }
-
-    ParticleSystem[] Family(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this };
+    // No particles are simulated.
+    public void Play(bool withChildren = true) { }
+    public void Stop(bool withChildren = true) { }
 
     // A proxy: setting through a copy writes to its particle system (as in Unity).
     public struct MainModule
@@ -187,18 +167,9 @@ public struct GradientColorKey
     public GradientColorKey(Color col, float time) { color = col; this.time = time; }
 }
 
-public struct GradientAlphaKey
-{
-    public float alpha;
-    public float time;
-
-    public GradientAlphaKey(float alpha, float time) { this.alpha = alpha; this.time = time; }
-}
-
 public partial class Gradient
 {
     GradientColorKey[] m_Colors = { new GradientColorKey(Color.white, 0), new GradientColorKey(Color.white, 1) };
-    GradientAlphaKey[] m_Alphas = { new GradientAlphaKey(1, 0), new GradientAlphaKey(1, 1) };
 
     // Keys are kept sorted by time and copied in and out.
     public GradientColorKey[] colorKeys
@@ -207,41 +178,11 @@ public partial class Gradient
         set { m_Colors = (GradientColorKey[])value.Clone(); Array.Sort(m_Colors, (a, b) => a.time.CompareTo(b.time)); }
     }
 
-    public GradientAlphaKey[] alphaKeys
-    {
-        get => (GradientAlphaKey[])m_Alphas.Clone();
-        set { m_Alphas = (GradientAlphaKey[])value.Clone(); Array.Sort(m_Alphas, (a, b) => a.time.CompareTo(b.time)); }
-    }
-
-    public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
-    {
-        this.colorKeys = colorKeys;
-        this.alphaKeys = alphaKeys;
-    }
-
-    // Blend mode: linear between the neighbouring keys, constant beyond the ends.
-    public Color Evaluate(float time)
-    {
-        Color c = Blend(m_Colors.Length, i => m_Colors[i].time, i => m_Colors[i].color, time);
-        c.a = Blend(m_Alphas.Length, i => m_Alphas[i].time, i => new Color(0, 0, 0, m_Alphas[i].alpha), time).a;
-        return c;
-    }
-
-    static Color Blend(int n, Func<int, float> at, Func<int, Color> value, float t)
-    {
-        if (n == 0) return Color.white;
-        int i = 0;
-        while (i < n && at(i) < t) i++;
-        if (i == 0) return value(0);
-        if (i == n) return value(n - 1);
-        return Color.Lerp(value(i - 1), value(i), (t - at(i - 1)) / (at(i) - at(i - 1)));
-    }
-
-    internal Gradient Copy() => new Gradient { m_Colors = m_Colors, m_Alphas = m_Alphas };
+    internal Gradient Copy() => new Gradient { m_Colors = m_Colors };
 }
 
 [Flags]
-public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
+public enum DepthTextureMode { Depth = 1 }
 
 public partial class Camera : Behaviour
 {
@@ -287,7 +228,6 @@ public partial class CanvasGroup : Behaviour
 {
     public float alpha { get; set; } = 1f;
     public bool blocksRaycasts { get; set; } = true;
-    public bool interactable { get; set; } = true;
 }
 
 public partial class Mesh : Object
@@ -299,8 +239,6 @@ public partial class Mesh : Object
         get => (Vector3[])m_Vertices.Clone();
         set => m_Vertices = value == null ? new Vector3[0] : (Vector3[])value.Clone();
     }
-
-    public int vertexCount => m_Vertices.Length;
 
     // Concatenates the instances' vertices, each moved by its matrix.
     public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes = true, bool useMatrices = true)
@@ -371,8 +309,6 @@ public partial class Texture2D : Texture
     }
 
     public void SetPixels(Color[] colors) => Array.Copy(colors, m_Pixels, m_Pixels.Length);
-
-    public void Apply() { }
 
     // An 8-bit RGBA PNG of the pixels (a 0-sized texture gives 1x1).
     public byte[] EncodeToPNG()

@@ -4,7 +4,6 @@ namespace UnityEngine.SceneManagement
     public partial struct Scene
     {
         public string name { get; internal set; }
-        public bool isLoaded => !string.IsNullOrEmpty(name);
     }
 
     public static partial class SceneManager

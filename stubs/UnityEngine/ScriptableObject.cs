@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine.ScriptableObject and ISerializationCallbackReceiver (Unity engine): .asset data objects.
-using System;
-
 namespace UnityEngine
 {
     public interface ISerializationCallbackReceiver
@@ -11,7 +9,5 @@ namespace UnityEngine
 
     public partial class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-        public static ScriptableObject CreateInstance(Type type) => (ScriptableObject)Activator.CreateInstance(type, true);
     }
 }

@@ -10,7 +10,6 @@ namespace UnityEngine.SocialPlatforms
     {
         void Authenticate(Action<bool> callback);
         bool authenticated { get; }
-        string userName { get; }
     }
 }
 
@@ -45,7 +44,6 @@ namespace UnityEngine
         class LocalUser : ILocalUser
         {
             public bool authenticated { get; private set; }
-            public string userName => "local";
 
             public void Authenticate(Action<bool> callback)
             {

@@ -66,7 +66,6 @@ namespace UnityEngine
                     m00 = x.x, m01 = y.x, m02 = z.x, m03 = o.x,
                     m10 = x.y, m11 = y.y, m12 = z.y, m13 = o.y,
                     m20 = x.z, m21 = y.z, m22 = z.z, m23 = o.z,
-                    m33 = 1
                 };
             }
         }
@@ -115,8 +114,6 @@ namespace UnityEngine
             return t;
         }
 
-        public void Rotate(Vector3 eulers) => m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulers);
-
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
             Quaternion q = Quaternion.AngleAxis(angle, axis);
@@ -125,7 +122,6 @@ namespace UnityEngine
         }
 
         public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-        public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
 
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {

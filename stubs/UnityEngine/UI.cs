@@ -7,17 +7,13 @@ namespace UnityEngine.UI;
 public abstract partial class Graphic : UIBehaviour
 {
     public virtual Color color { get; set; } = new Color(1, 1, 1, 1);
-    public bool raycastTarget { get; set; } = true;
     // Unity gives every Graphic a RectTransform; here the plain Transform is swapped on first use.
     public RectTransform rectTransform => transform as RectTransform ?? gameObject.AddComponent<RectTransform>();
 }
 
 public partial class Image : Graphic
 {
-    float m_FillAmount = 1f;
-
     public Sprite sprite { get; set; }
-    public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = System.Math.Clamp(value, 0f, 1f); } }
 
     // Sizes the rect to the sprite's texture when its size is known.
     public void SetNativeSize()
