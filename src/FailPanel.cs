@@ -164,6 +164,6 @@ public class FailPanel : EffectWidget
         });
 
         // Skip is logged as a finished action before it runs, and no ad is shown from here.
-        Singleton<LevelManager>.Instance.Skip(true);
+        Singleton<LevelManager>.Instance.Skip(false);
     }
 }

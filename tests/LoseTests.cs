@@ -53,7 +53,7 @@ public class LoseTests
         Assert.Matches("panel Fail2Panel: \"Level 2\" \\[Retry\\]\n", run.Look(1));
         Assert.Contains("panel Fail2Panel: \"Level 2\" [Retry] [Skip]", run.Look(2));
         Assert.Contains("panel InLevelPanel: \"Level 2\" [Skip]", run.Look(3));
-        Assert.Contains("levelSkip level=2 realLevel=2 levelType=A reborn=0 retry=3", run.Look(3));
+        Assert.Contains("levelSkip level=2 realLevel=2 levelType=A reborn=0 retry=3 isInLevel=False", run.Look(3));
         Assert.Contains("panel InLevelPanel: \"Level 3\"", run.Look(4));
         Assert.Equal(3, run.Ints()["CurrentLevel"].GetInt32());
     }
@@ -65,6 +65,7 @@ public class LoseTests
         run.Play("wait 2;touch 540 900;release;wait 24.5;look;wait 2;look;tap Skip;wait 3;look");
         Assert.DoesNotContain("[Skip]", run.Look(0));
         Assert.Contains("panel InLevelPanel: \"Level 2\" [Skip]", run.Look(1));
+        Assert.Contains("isInLevel=True", run.Look(1));
         Assert.Contains("panel InLevelPanel: \"Level 3\"", run.Look(2));
         Assert.Equal(3, run.Ints()["CurrentLevel"].GetInt32());
     }
