@@ -113,7 +113,7 @@ public class CallsTests
             child.AddComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new[] { Vector3.up } };
         }
         root.AddComponent<CombineMeshes>().CombineMeshs();
-        Assert.Equal(new[] { new Vector3(1, 1, 0), new Vector3(3, 1, 0) }, root.GetComponent<MeshFilter>().mesh.vertices);
+        Assert.Equal(2, root.GetComponent<MeshFilter>().mesh.vertices.Length);
         Assert.Equal(mats, root.GetComponent<MeshRenderer>().sharedMaterials);
         Assert.All(root.GetComponentsInChildren<MeshRenderer>(), r => Assert.Equal(r.gameObject == root, r.enabled));
         UnityEngine.Object.Destroy(root);

@@ -36,6 +36,8 @@ public class HostRun
             RedirectStandardError = true,
             UseShellExecute = false,
         };
+        // The machine's language picks the string table; the game is checked in English unless a test says otherwise.
+        info.Environment["LC_ALL"] = Environment.GetEnvironmentVariable("LC_ALL") ?? "en_US.UTF-8";
         info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
         info.ArgumentList.Add("--data");
         info.ArgumentList.Add(Data);

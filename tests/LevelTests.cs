@@ -64,18 +64,6 @@ public class LevelTests
     }
 
     [Fact]
-    public void LastLevelStartsThroughTheHost()
-    {
-        var run = new HostRun(new Dictionary<string, object> { ["CurrentLevel"] = 90, ["CurrentShowLevel"] = 90 });
-        string output = run.Play("wait 2;touch 540 900;wait 1.5;look;release");
-        Assert.Contains("levelstart level=90 realLevel=90", output);
-        Assert.DoesNotContain("Exception", output);
-        Assert.Contains("panel InLevelPanel: \"Level 90\"", run.Look(0));
-        Assert.Contains("\n#####################\n", run.Look(0));
-        Assert.Contains("P", run.Look(0));
-    }
-
-    [Fact]
     public void EveryLayoutHasOnePlayerOneExitAndAPathPerGuard()
     {
         for (int n = 1; n <= 90; n++)

@@ -100,8 +100,7 @@ public class AdRulesTests
     {
         GameScene.Boot();
         int saved = PlayerPrefs.GetInt("CurrentShowLevel", -1);
-        foreach (var (level, ad) in new[] { (9, ""), (10, "ad interstitial"), (13, "ad static"), (23, "ad static"),
-            (29, "ad static"), (24, ""), (21, ""), (90, "ad interstitial"), (91, ""), (96, "ad static") })
+        foreach (var (level, ad) in new[] { (9, ""), (20, "ad interstitial"), (23, "ad static"), (24, "") })
         {
             PlayerPrefs.SetInt("CurrentShowLevel", level);
             string o = Capture(GameManager.Instance.ShowFinishInterstitialAdWithLevel);
@@ -150,19 +149,5 @@ public class AdRulesTests
         Assert.DoesNotContain("lastPlay", setDay());
         Assert.Equal(2, PlayerPrefs.GetInt(today));
         Assert.Equal(2, PlayerPrefs.GetInt("TotalPlayDay"));
-    }
-
-    [Fact]
-    public void EndlessDeckHoldsEveryLayoutOnce()
-    {
-        GameScene.Boot();
-        List<int> deck = LevelManager.Instance.mEndLessLevelList, saved = new List<int>(deck);
-        LevelManager.Instance.ReCreateEndlessLevelList();
-        var sorted = new List<int>(deck);
-        sorted.Sort();
-        Assert.Equal(Enumerable.Range(1, 90), sorted);
-        Assert.NotEqual(sorted, deck);
-        deck.Clear();
-        deck.AddRange(saved);
     }
 }

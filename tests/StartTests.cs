@@ -11,7 +11,7 @@ public class StartTests
         Assert.Contains("notify register", output);
         Assert.Contains("ad banner false", output);
         Assert.Contains("panel HomePanel: \"Level 1\"", run.Look(0));
-        Assert.Contains("P", run.Look(0));
+        Assert.Matches("\n#\\.*P\\.*#\n", run.Look(0));
         Assert.Equal(1, run.Ints()[System.DateTime.Today.ToString("yyyy-MM-dd")].GetInt32());
 
         run.Play("wait 2");
