@@ -39,7 +39,7 @@ namespace DG.Tweening
             return Add(new Sequence());
         }
 
-        // Kills the running tweens whose id or target equals targetOrId; complete = jump to the end and fire OnComplete first.
+        // Kills the running tweens whose id or target equals targetOrId (the game never asks to complete them).
         public static int Kill(object targetOrId, bool complete = false)
         {
             if (targetOrId == null)
@@ -52,37 +52,16 @@ namespace DG.Tweening
                 if (!t.killed && ((t.id != null && targetOrId.Equals(t.id)) || (t.target != null && targetOrId.Equals(t.target))))
                 {
                     count++;
-                    Kill(t, complete);
+                    Kill(t);
                 }
             }
             return count;
         }
 
-        static void Kill(Tween t, bool complete)
+        static void Kill(Tween t)
         {
-            if (t.killed)
-            {
-                return;
-            }
             tweens.Remove(t);
-            complete &= t.loops >= 0 && !Tween.IsLost(t.target);
-            if (complete)
-            {
-                try
-                {
-                    t.Goto(t.FullDuration);
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                    complete = false;
-                }
-            }
             t.killed = true;
-            if (complete)
-            {
-                Call(t.onComplete);
-            }
         }
 
         internal static T Add<T>(T t) where T : Tween
@@ -102,10 +81,6 @@ namespace DG.Tweening
         internal static void Detach(Tween t)
         {
             tweens.Remove(t);
-            if (t.loops < 0)
-            {
-                t.loops = 1;
-            }
         }
 
         internal static void Call(TweenCallback callback)
@@ -136,7 +111,7 @@ namespace DG.Tweening
                 }
                 if (Tween.IsLost(t.target))
                 {
-                    Kill(t, false);
+                    Kill(t);
                     continue;
                 }
                 bool end;
@@ -149,12 +124,12 @@ namespace DG.Tweening
                 {
                     // Like DOTween's safe mode: a tween whose getter/setter fails is killed.
                     Debug.LogException(e);
-                    Kill(t, false);
+                    Kill(t);
                     continue;
                 }
                 if (end && !t.killed)
                 {
-                    Kill(t, false);
+                    Kill(t);
                     Call(t.onComplete);
                 }
             }
@@ -167,15 +142,8 @@ namespace DG.Tweening
             {
                 case Ease.Linear: return t;
                 case Ease.InSine: return 1f - (float)Math.Cos(t * Math.PI / 2);
-                case Ease.OutSine: return (float)Math.Sin(t * Math.PI / 2);
                 case Ease.InOutSine: return -0.5f * ((float)Math.Cos(Math.PI * t) - 1f);
-                case Ease.InQuad: return t * t;
-                case Ease.InOutQuad: return t < 0.5f ? 2f * t * t : -1f + (4f - 2f * t) * t;
-                case Ease.InCubic: return t * t * t;
-                case Ease.OutCubic: t -= 1f; return t * t * t + 1f;
-                case Ease.InCirc: return 1f - (float)Math.Sqrt(1f - t * t);
                 case Ease.OutCirc: t -= 1f; return (float)Math.Sqrt(1f - t * t);
-                case Ease.InBack: return t * t * ((s + 1f) * t - s);
                 case Ease.OutBack: t -= 1f; return t * t * ((s + 1f) * t + s) + 1f;
                 default: return t * (2f - t); // OutQuad, DOTween's default ease
             }

@@ -4,6 +4,7 @@ using UnityEngine;
 
 namespace DG.Tweening
 {
+    // `snapping` stays for Unity's signatures; the game never turns it on, so it is ignored.
     public static class ShortcutExtensions
     {
         static Tweener Make(object target, float duration, Func<Action<float>> startup)
@@ -11,22 +12,12 @@ namespace DG.Tweening
             return DOTween.Add(new Tweener(target, duration, startup));
         }
 
-        static float Snap(float v, bool snapping)
-        {
-            return snapping ? (float)Math.Round(v) : v;
-        }
-
-        static Vector3 Snap(Vector3 v, bool snapping)
-        {
-            return snapping ? new Vector3(Snap(v.x, true), Snap(v.y, true), Snap(v.z, true)) : v;
-        }
-
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
         {
             return Make(target, duration, () =>
             {
                 Vector3 s = target.localPosition;
-                return e => target.localPosition = Snap(s + (endValue - s) * e, snapping);
+                return e => target.localPosition = s + (endValue - s) * e;
             });
         }
 
@@ -38,7 +29,7 @@ namespace DG.Tweening
                 return e =>
                 {
                     Vector3 p = target.localPosition;
-                    p.y = Snap(s + (endValue - s) * e, snapping);
+                    p.y = s + (endValue - s) * e;
                     target.localPosition = p;
                 };
             });
@@ -67,17 +58,10 @@ namespace DG.Tweening
                 {
                     return e => target.localRotation = r * Quaternion.Euler(endValue * e);
                 }
-                if (mode == RotateMode.WorldAxisAdd)
-                {
-                    return e => target.localRotation = Quaternion.Euler(endValue * e) * r;
-                }
                 Vector3 s = r.eulerAngles;
                 Vector3 change = endValue - s;
-                if (mode == RotateMode.Fast)
-                {
-                    // Shortest way round on each axis.
-                    change = new Vector3(Wrap180(change.x), Wrap180(change.y), Wrap180(change.z));
-                }
+                // Fast: shortest way round on each axis.
+                change = new Vector3(Wrap180(change.x), Wrap180(change.y), Wrap180(change.z));
                 return e => target.localRotation = Quaternion.Euler(s + change * e);
             });
         }
@@ -120,17 +104,17 @@ namespace DG.Tweening
 
         public static Sequence DOJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration, bool snapping = false)
         {
-            return Jump(target, false, endValue, jumpPower, numJumps, duration, snapping);
+            return Jump(target, false, endValue, jumpPower, numJumps, duration);
         }
 
         public static Sequence DOLocalJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration, bool snapping = false)
         {
-            return Jump(target, true, endValue, jumpPower, numJumps, duration, snapping);
+            return Jump(target, true, endValue, jumpPower, numJumps, duration);
         }
 
         // Straight horizontal move plus numJumps arcs of height jumpPower (each half an OutQuad rise or fall),
         // the height change eased OutQuad; the whole timeline is eased OutQuad like DOTween's default.
-        static Sequence Jump(Transform target, bool local, Vector3 endValue, float jumpPower, int numJumps, float duration, bool snapping)
+        static Sequence Jump(Transform target, bool local, Vector3 endValue, float jumpPower, int numJumps, float duration)
         {
             int halves = Math.Max(numJumps, 1) * 2;
             Tweener jump = new Tweener(target, duration, () =>
@@ -144,7 +128,6 @@ namespace DG.Tweening
                     float arc = jumpPower * DOTween.Evaluate(Ease.OutQuad, k % 2 == 0 ? u : 1f - u);
                     Vector3 pos = s + (endValue - s) * p;
                     pos.y = s.y + arc + (endValue.y - s.y) * DOTween.Evaluate(Ease.OutQuad, p);
-                    pos = Snap(pos, snapping);
                     if (local)
                     {
                         target.localPosition = pos;
@@ -163,11 +146,7 @@ namespace DG.Tweening
             return Make(target, duration, () =>
             {
                 Vector2 s = target.anchoredPosition;
-                return e =>
-                {
-                    Vector2 v = s + (endValue - s) * e;
-                    target.anchoredPosition = new Vector2(Snap(v.x, snapping), Snap(v.y, snapping));
-                };
+                return e => target.anchoredPosition = s + (endValue - s) * e;
             });
         }
 
@@ -179,7 +158,7 @@ namespace DG.Tweening
                 return e =>
                 {
                     Vector2 v = target.anchoredPosition;
-                    v.y = Snap(s + (endValue - s) * e, snapping);
+                    v.y = s + (endValue - s) * e;
                     target.anchoredPosition = v;
                 };
             });

@@ -12,9 +12,9 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InCirc, OutCirc, InBack, OutBack }
+    public enum Ease { Linear, InSine, InOutSine, OutQuad, OutCirc, OutBack }
 
-    public enum RotateMode { Fast, WorldAxisAdd, LocalAxisAdd }
+    public enum RotateMode { Fast, LocalAxisAdd }
 
     public abstract class Tween
     {

@@ -28,7 +28,6 @@ namespace UnityEngine
         // Optional transitions from prefab data: "boolStates": {"Die=false": "player@Reborn"} plays that state when SetBool changes Die to false
         public Dictionary<string, string> boolStates = new Dictionary<string, string>();
         public string defaultState = "";
-        public float speed { get; set; } = 1f;
 
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         string state;
@@ -50,19 +49,15 @@ namespace UnityEngine
             if (clips != null && clips.ContainsKey(name)) Play(name);
         }
 
-        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
+        public void Play(string stateName)
         {
             state = stateName;
             generation++;
             clip = null;
             if (clips != null) clips.TryGetValue(stateName, out clip);
-            time = clip != null && normalizedTime > 0f ? normalizedTime * clip.length : 0f;
+            time = 0f;
             nextEvent = 0;
-            if (clip != null && clip.events != null)
-            {
-                clip.events.Sort((a, b) => a.time.CompareTo(b.time));
-                while (nextEvent < clip.events.Count && clip.events[nextEvent].time < time) nextEvent++;
-            }
+            clip?.events?.Sort((a, b) => a.time.CompareTo(b.time));
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
@@ -75,7 +70,7 @@ namespace UnityEngine
         {
             if (clip == null) return;
             int gen = generation;
-            time += dt * speed;
+            time += dt;
             while (clip.events != null && nextEvent < clip.events.Count && clip.events[nextEvent].time <= time)
             {
                 AnimationEvent e = clip.events[nextEvent++];

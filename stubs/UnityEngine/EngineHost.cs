@@ -32,7 +32,6 @@ namespace UnityEngine
 
         static partial void SimulatePhysics(float step);
         static partial void StepAnimators(float dt);
-        static partial void StepTweens(float dt, float unscaledDt);
         static partial void RenderImages();
 
         public static void RegisterScene(string name, Action build) => s_Scenes[name] = build;
@@ -66,7 +65,6 @@ namespace UnityEngine
                 Time.s_InFixed = false;
             }
             SendAll("Update");
-            StepTweens(Time.s_Delta, (float)kFrame);
             RunInvokes();
             RunCoroutines(0);
             StepAnimators(Time.s_Delta);

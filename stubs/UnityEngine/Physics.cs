@@ -5,61 +5,38 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     public enum RigidbodyInterpolation { None }
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+    public enum ForceMode { VelocityChange = 2 }
     [Flags]
-    public enum RigidbodyConstraints
-    {
-        FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
-        FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-        FreezeRotation = 112
-    }
+    public enum RigidbodyConstraints { FreezePositionY = 4, FreezeRotation = 112 }
 
+    // Every body has mass 1, no drag and never spins (the game's bodies freeze rotation).
     public partial class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
-        public Vector3 angularVelocity { get; set; }
         public bool isKinematic { get; set; }
-        public float mass { get; set; } = 1f;
-        public float drag { get; set; }
         public RigidbodyConstraints constraints { get; set; }
 
         // AddForce takes effect in the next simulation step, as in Unity
-        Vector3 pendingDv, pendingAccel;
+        Vector3 pendingDv;
 
-        public void AddForce(Vector3 f, ForceMode mode = ForceMode.Force)
+        public void AddForce(Vector3 f, ForceMode mode)
         {
-            if (isKinematic) return;
-            float m = mass > 0f ? mass : 1f;
-            switch (mode)
-            {
-                case ForceMode.Force: pendingAccel += f / m; break;
-                case ForceMode.Acceleration: pendingAccel += f; break;
-                case ForceMode.Impulse: pendingDv += f / m; break;
-                default: pendingDv += f; break;
-            }
+            if (!isKinematic) pendingDv += f; // VelocityChange
         }
 
         internal Vector3 Constrain(Vector3 v)
         {
-            if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0;
             if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0;
-            if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0;
             return v;
         }
 
         internal void Integrate(float step)
         {
-            Vector3 v = velocity + pendingDv + pendingAccel * step;
-            pendingDv = pendingAccel = Vector3.zero;
+            Vector3 v = velocity + pendingDv;
+            pendingDv = Vector3.zero;
             if (isKinematic) return;
-            v = Constrain(v * Mathf.Clamp01(1f - drag * step));
-            velocity = v;
+            velocity = v = Constrain(v);
             if (v != Vector3.zero) transform.position += v * step;
-            Vector3 w = angularVelocity;
-            if ((constraints & RigidbodyConstraints.FreezeRotationX) != 0) w.x = 0;
-            if ((constraints & RigidbodyConstraints.FreezeRotationY) != 0) w.y = 0;
-            if ((constraints & RigidbodyConstraints.FreezeRotationZ) != 0) w.z = 0;
-            if (w.sqrMagnitude > 1e-12f) transform.rotation = Quaternion.AngleAxis(w.magnitude * step * Mathf.Rad2Deg, w) * transform.rotation;
         }
     }
 
@@ -242,7 +219,7 @@ namespace UnityEngine
         public static void Simulate(float step)
         {
             Rigidbody[] bodies = Object.FindObjectsOfType<Rigidbody>();
-            if (bodies.Length == 0 && s_contacts.Count == 0) return; // no contact can exist without a body
+            if (bodies.Length == 0) { s_contacts.Clear(); return; } // no contact can exist without a body
             foreach (Rigidbody rb in bodies) rb.Integrate(step);
             List<Shape> shapes = Shapes();
             var now = new Dictionary<long, Contact>();
@@ -273,21 +250,19 @@ namespace UnityEngine
                 if (c.trigger) Dispatch(c, stay ? "OnTriggerStay" : "OnTriggerEnter");
                 else if (!stay) Dispatch(c, "OnCollisionEnter");
             }
-            foreach (var kv in prev)
-                if (!now.ContainsKey(kv.Key)) Dispatch(kv.Value, kv.Value.trigger ? "OnTriggerExit" : "OnCollisionExit");
         }
 
+        // Equal masses: two dynamic bodies each move half the depth
         static void Separate(List<Shape> shapes, Shape a, Shape b, Vector3 n, float depth)
         {
-            float wa = a.Dynamic ? 1f / Math.Max(a.rb.mass, 1e-4f) : 0f, wb = b.Dynamic ? 1f / Math.Max(b.rb.mass, 1e-4f) : 0f;
-            Push(shapes, a.rb, wa, wb, n, depth);
-            Push(shapes, b.rb, wb, wa, -n, depth);
+            if (a.Dynamic && b.Dynamic) depth *= 0.5f;
+            if (a.Dynamic) Push(shapes, a.rb, n, depth);
+            if (b.Dynamic) Push(shapes, b.rb, -n, depth);
         }
 
-        static void Push(List<Shape> shapes, Rigidbody rb, float w, float wOther, Vector3 n, float depth)
+        static void Push(List<Shape> shapes, Rigidbody rb, Vector3 n, float depth)
         {
-            if (w == 0f) return;
-            Vector3 d = rb.Constrain(n * (depth * w / (w + wOther)));
+            Vector3 d = rb.Constrain(n * depth);
             rb.transform.position += d;
             foreach (Shape s in shapes) if (s.rb == rb) s.Shift(d);
             float into = Vector3.Dot(rb.velocity, n);

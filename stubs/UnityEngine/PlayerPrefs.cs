@@ -10,7 +10,6 @@ namespace UnityEngine
         sealed class Store
         {
             public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
             public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
         }
 
@@ -53,7 +52,7 @@ namespace UnityEngine
 
         static void DeleteKey(string key, bool save)
         {
-            bool removed = Data.ints.Remove(key) | Data.floats.Remove(key) | Data.strings.Remove(key);
+            bool removed = Data.ints.Remove(key) | Data.strings.Remove(key);
             if (removed && save) Save();
         }
     }
