@@ -2,9 +2,9 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// One-shot effects and one looping background track on a DontDestroyOnLoad object. A key (with
-/// optional extra parts, joined as "key:part") becomes a clip through the hooks; no clip, no sound.
-/// The mute switches persist in PlayerPrefs.
+/// One-shot effects and one looping background track on a DontDestroyOnLoad object. A key becomes
+/// a clip through OnKey2AudioNoParam, or OnKey2Audio with no extra parts when only that one is set;
+/// no clip, no sound. The mute switches persist in PlayerPrefs.
 /// </summary>
 public static class SampleSound2D
 {
@@ -16,8 +16,6 @@ public static class SampleSound2D
 
     // The last background asked for, so unmuting can start it again.
     private static string sMusicKey;
-    private static object[] sMusicParam;
-    private static bool sMusicPlaying;
 
     public static bool IsSoundEffectMute
     {
@@ -36,65 +34,57 @@ public static class SampleSound2D
             if (value)
                 StopBackground();
             else if (sMusicKey != null)
-                PlayBackground(sMusicKey, sMusicParam);
+                PlayBackground(sMusicKey);
         }
     }
 
-    public static void PlayEffect(string key, params object[] param)
+    public static void PlayEffect(string key)
     {
         if (IsSoundEffectMute)
             return;
-        AudioClip clip = Key2Audio(key, param);
+        AudioClip clip = Key2Audio(key);
         if (clip == null)
             return;
         EnsureSources();
         sEffectSource.PlayOneShot(clip);
-        Console.WriteLine("sound play " + FullKey(key, param));
+        Console.WriteLine("sound play " + key);
     }
 
-    public static void PlayBackground(string key, params object[] param)
+    public static void PlayBackground(string key)
     {
         sMusicKey = key;
-        sMusicParam = param;
         if (IsBackgroundMute)
             return;
-        AudioClip clip = Key2Audio(key, param);
+        AudioClip clip = Key2Audio(key);
         if (clip == null)
             return;
         EnsureSources();
         sMusicSource.clip = clip;
         sMusicSource.loop = true;
         sMusicSource.Play();
-        sMusicPlaying = true;
-        Console.WriteLine("music play " + FullKey(key, param));
+        Console.WriteLine("music play " + key);
     }
 
-    public static void StopBackground()
+    // The music source holds a clip only while the background plays.
+    private static void StopBackground()
     {
-        if (!sMusicPlaying)
+        if (sMusicSource == null || sMusicSource.clip == null)
             return;
         sMusicSource.Stop();
-        sMusicPlaying = false;
+        sMusicSource.clip = null;
         Console.WriteLine("music stop");
     }
 
-    private static AudioClip Key2Audio(string key, object[] param)
+    private static AudioClip Key2Audio(string key)
     {
-        if (param != null && param.Length > 0)
-            return OnKey2Audio != null ? OnKey2Audio(key, param) : null;
-        return OnKey2AudioNoParam != null ? OnKey2AudioNoParam(key) : null;
-    }
-
-    private static string FullKey(string key, object[] param)
-    {
-        if (param == null || param.Length == 0)
-            return key;
-        return key + ":" + string.Join(":", param);
+        if (OnKey2AudioNoParam != null)
+            return OnKey2AudioNoParam(key);
+        return OnKey2Audio != null ? OnKey2Audio(key, new object[0]) : null;
     }
 
     private static void EnsureSources()
     {
-        if (sEffectSource != null && sMusicSource != null)
+        if (sEffectSource != null)
             return;
         GameObject go = new GameObject("SampleSound2D");
         UnityEngine.Object.DontDestroyOnLoad(go);
