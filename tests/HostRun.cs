@@ -26,6 +26,12 @@ public class HostRun
         }
     }
 
+    /// <summary>A run whose saved progress stands at campaign level n.</summary>
+    public static HostRun AtLevel(int n)
+    {
+        return new HostRun(new Dictionary<string, object> { ["CurrentLevel"] = n, ["CurrentShowLevel"] = n });
+    }
+
     /// <summary>Runs one boot of the game on the given commands and returns what it printed.</summary>
     public string Play(string script, params string[] args)
     {

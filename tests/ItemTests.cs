@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
@@ -11,11 +10,6 @@ using Xunit;
 public class ItemTests
 {
     const string Right = "740 900", Left = "340 900", Up = "540 1100", Down = "540 700";
-
-    static HostRun Level(int n)
-    {
-        return new HostRun(new Dictionary<string, object> { { "CurrentLevel", n }, { "CurrentShowLevel", n } });
-    }
 
     // One joystick stroke: touch, push 200 px that way for the given seconds, let go.
     static string Go(string to, string seconds)
@@ -38,7 +32,7 @@ public class ItemTests
     public void BombGoesOffTwoSecondsAfterTouchAndKillsPlayerAndGuardInBlast()
     {
         // Level 3: the bomb at (3.5, -1.5) is touched 1.65 s into the stroke right; the first look is 1.8 s later.
-        var run = Level(3);
+        var run = HostRun.AtLevel(3);
         run.Play("wait 2;" + Go(Right, "1.8") + Go("740 700", "0.15") + "wait 1.4;look;wait 0.4;look;wait 2;look");
         Assert.DoesNotContain("hitInfo", run.Output.Split("== look ==")[0]);
         Assert.Contains("G", Map(run, 0));
@@ -53,7 +47,7 @@ public class ItemTests
     public void SpikeRisesAfterTouchKillsWhoStaysAndReArms()
     {
         // Level 4: the spike at (0.5, -0.5), reached from the right while the guard is far.
-        var run = Level(4);
+        var run = HostRun.AtLevel(4);
         run.Play("wait 2;touch 540 900;drag 540 890;release;wait 3;" + Go(Right, "0.25") + Go(Down, "1.6")
             + Go(Left, "0.38") + "look;" + Go(Right, "0.3") + "look;wait 2;look;" + Go(Left, "0.5") + "wait 1;look");
         Assert.True(Player(run, 0)[0] < 1.2f);
@@ -71,7 +65,7 @@ public class ItemTests
     {
         // Level 5: pad (-2.5, 0.5) sends to its partner (2.5, 4.5) across the wall; the jump runs
         // while the game is at half speed, so only unscaled time ends it in 0.5 s.
-        var run = Level(5);
+        var run = HostRun.AtLevel(5);
         run.Play("wait 2;" + Go(Right, "0.55") + "touch 540 900;drag 540 1100;wait 1.3;look;wait 0.3;release;look;wait 1;look");
         Assert.Contains("sound play Trans", run.Output.Split("== look ==")[0]);
         float[] mid = Player(run, 0), end = Player(run, 1), later = Player(run, 2);
@@ -86,7 +80,7 @@ public class ItemTests
     public void SwitchSinksItsDoorAndRaisesItOnTheNextPress()
     {
         // Level 6: the switch at (-4.5, 3.5) opens the door at (-1.5, -1.5) in the wall x = -1.5.
-        var run = Level(6);
+        var run = HostRun.AtLevel(6);
         string toDoor = Go(Up, "1.3") + "wait 0.6;" + Go(Down, "1.68") + Go(Right, "1.5") + "look;";
         run.Play("wait 2;" + toDoor + Go(Left, "1.6") + Go(Up, "1.8") + "wait 0.6;" + Go(Down, "1.8") + Go(Right, "1.5") + "look");
         Assert.True(Player(run, 0)[0] > 0f);
@@ -99,7 +93,7 @@ public class ItemTests
     public void CannonFiresPlayerAlongItsFacingKillsGuardAndStopsAtWall()
     {
         // Level 7: the cannon at (-2.5, 1.5) faces +x; the guard crosses that row at x = 2.5.
-        var run = Level(7);
+        var run = HostRun.AtLevel(7);
         run.Play("wait 2;" + Go(Left, "0.6") + "wait 4.2;touch 540 900;drag 540 1100;wait 1.9;release;look;wait 0.3;look;wait 2;look");
         Assert.Equal(new[] { -2.5f, 1.5f }, Player(run, 0));
         Assert.Contains("sound play Cannon", run.Look(0));

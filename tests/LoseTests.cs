@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -6,20 +5,19 @@ using Xunit;
 public class LoseTests
 {
     // Level 2: the player walks down into the guard's row; each death takes ~1 s.
-    static Dictionary<string, object> Level(int n) => new() { ["CurrentLevel"] = n, ["CurrentShowLevel"] = n };
     const string Die = "touch 540 900;drag 540 700;wait 1.5;release;";
     const string Retry = "tap Retry;wait 2;";
 
     [Fact]
     public void GuardLightKillsInTheOpenButNotBehindAWall()
     {
-        var open = new HostRun(Level(2));
+        var open = HostRun.AtLevel(2);
         Assert.Contains("sound play Fail", open.Play("wait 2;" + Die + "look"));
         Assert.Contains("panel Fail2Panel: \"Level 2\" [Retry]", open.Look(0));
         Assert.Contains("guard light 1.00 0.00 0.00 1.00", open.Look(0));
 
         // Level 6: pressed against the wall in the guard's light, sight is blocked.
-        var walled = new HostRun(Level(6));
+        var walled = HostRun.AtLevel(6);
         string output = walled.Play("wait 2;touch 540 900;drag 540 1100;wait 1.5;drag 740 900;wait 1;release;wait 8;look");
         Assert.Contains("player -2.30 3.38", walled.Look(0));
         Assert.DoesNotContain("Fail", output);
@@ -28,7 +26,7 @@ public class LoseTests
     [Fact]
     public void RebornRevivesWithThreeSecondsInvincibility()
     {
-        var run = new HostRun(Level(2));
+        var run = HostRun.AtLevel(2);
         run.Play("wait 2;touch 540 900;release;wait 9;touch 540 900;drag 540 700;wait 1.2;release;wait 1;look;"
             + "tap Reborn;wait 2.9;look;wait 2;look");
         Assert.Contains("panel Fail1Panel: \"Level 2\" [Reborn] [Nothanks] [Retry]", run.Look(0));
@@ -45,7 +43,7 @@ public class LoseTests
     [Fact]
     public void RetryReloadsTheLevelAndSkipShowsAfterTwoInPanelThreeInLevel()
     {
-        var run = new HostRun(Level(2));
+        var run = HostRun.AtLevel(2);
         string output = run.Play("wait 2;" + Die + Retry + "look;" + Die + "look;" + Retry + Die + "look;"
             + Retry + "look;" + Die + "tap Skip;wait 3;look");
         Assert.Equal(3, output.Split("type=retry").Length - 1);
@@ -61,7 +59,7 @@ public class LoseTests
     [Fact]
     public void InLevelSkipShowsAfter25SecondsAndSkips()
     {
-        var run = new HostRun(Level(2));
+        var run = HostRun.AtLevel(2);
         run.Play("wait 2;touch 540 900;release;wait 24.5;look;wait 2;look;tap Skip;wait 3;look");
         Assert.DoesNotContain("[Skip]", run.Look(0));
         Assert.Contains("panel InLevelPanel: \"Level 2\" [Skip]", run.Look(1));

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -28,7 +27,7 @@ public class PlayTests
     [Fact]
     public void GuardPatrolsItsPathAndComesBack()
     {
-        var run = new HostRun(new Dictionary<string, object> { ["CurrentLevel"] = 2, ["CurrentShowLevel"] = 2 });
+        var run = HostRun.AtLevel(2);
         run.Play("wait 2;look;touch 540 1500;release;wait 1;look;wait 1;look;wait 1;look;wait 1;look");
         int[] cols = Enumerable.Range(0, 5).Select(n => GuardCol(run.Look(n))).ToArray();
         // Level 2's guard walks ping-pong between columns 6 and 2 (its waypoint).

@@ -17,7 +17,7 @@ public class RulesTests
     [Fact]
     public void EndlessFollowsLevel90AndRetryStartsNewRun()
     {
-        var run = new HostRun(new() { ["CurrentLevel"] = 90, ["CurrentShowLevel"] = 90 });
+        var run = HostRun.AtLevel(90);
         // Win 90, go on to a shuffled layout, die there at once, retry (the editor reloads level 1), win.
         string o = run.Play("wait 2;" + Win + Next + "look;touch 540 900;drag 540 1100;wait 1.5;release;wait 2;tap Retry;wait 2;" + Win + Next + "look", "--editor");
         Assert.Contains("SuccessPanel: \"Level 91\"", run.Look(0));

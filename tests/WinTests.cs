@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Xunit;
 
 public class WinTests
@@ -6,7 +5,7 @@ public class WinTests
     [Fact]
     public void TargetsThenExitFinishAndNextLevel()
     {
-        var run = new HostRun(new Dictionary<string, object> { ["CurrentLevel"] = 2, ["CurrentShowLevel"] = 2 });
+        var run = HostRun.AtLevel(2);
         string output = run.Play("wait 2;touch 540 1500;drag 610 1330;wait 1.15;release;look;"
             + "touch 540 900;drag 720 1030;wait 1.8;release;look;touch 540 900;drag 540 700;wait 1.2;release;look;"
             + "wait 1;look;touch 540 900;release;wait 3;look;touch 540 900;release;wait 1;look");
