@@ -47,7 +47,6 @@ public static class SampleSound2D
             return;
         EnsureSources();
         sEffectSource.PlayOneShot(clip);
-        Console.WriteLine("sound play " + key);
     }
 
     public static void PlayBackground(string key)
@@ -62,7 +61,6 @@ public static class SampleSound2D
         sMusicSource.clip = clip;
         sMusicSource.loop = true;
         sMusicSource.Play();
-        Console.WriteLine("music play " + key);
     }
 
     // The music source holds a clip only while the background plays.
@@ -72,7 +70,6 @@ public static class SampleSound2D
             return;
         sMusicSource.Stop();
         sMusicSource.clip = null;
-        Console.WriteLine("music stop");
     }
 
     private static AudioClip Key2Audio(string key)
