@@ -1,4 +1,4 @@
-// The start: a console program that plays Unity's part (DESIGN.md "The start"). It sets up the player,
+// The start: a console program that plays Unity's part. It sets up the player,
 // registers the scenes, boots the launch scene, then steps frames of 1/60 s on commands read from stdin.
 using System;
 using System.Globalization;
@@ -20,9 +20,11 @@ namespace Host
                     editor = true;
                 else if (args[i] == "--data" && i + 1 < args.Length)
                     data = args[++i];
+                else if (args[i] == "--remote" && i + 1 < args.Length && SetRemote(args[i + 1]))
+                    i++;
                 else
                 {
-                    Console.Error.WriteLine("usage: Host [--data DIR] [--editor]");
+                    Console.Error.WriteLine("usage: Host [--data DIR] [--editor] [--remote KEY=VALUE]...");
                     return 2;
                 }
             }
@@ -57,6 +59,22 @@ namespace Host
             }
             EngineHost.Quit();
             return 0;
+        }
+
+        // A remote setting as the server would send it: true/false as a bool, a number as an int.
+        static bool SetRemote(string pair)
+        {
+            int eq = pair.IndexOf('=');
+            string value = pair.Substring(eq + 1);
+            if (eq <= 0)
+                return false;
+            if (bool.TryParse(value, out bool b))
+                RemoteSettings.Set(pair.Substring(0, eq), b);
+            else if (int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out int n))
+                RemoteSettings.Set(pair.Substring(0, eq), n);
+            else
+                return false;
+            return true;
         }
 
         public static void Frame()

@@ -1,4 +1,4 @@
-// Stand-in for RemoteSettings (Unity engine): no server; values come from Set (host/tests), otherwise the defaults.
+// Stand-in for RemoteSettings (Unity engine): no server; values come from Set (the host's --remote and tests), otherwise the defaults.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
