@@ -1,5 +1,5 @@
 // The scenes a Unity build would load from scene files, built from code with the engine API:
-// "Launch" (the application object), "LoadingScene" and "GameSceneLight" (GAPS.md §8 "Scenes").
+// "Launch" (the application object), "LoadingScene" and "GameSceneLight".
 using Cinemachine;
 using UnityEngine;
 using UnityEngine.UI;
@@ -19,8 +19,6 @@ namespace Host
             { .7f, .85f, 1f, .46f, .6f, .92f, .26f, .3f, .6f },
         };
 
-        static bool sEditorAppMade;
-
         public static void Register()
         {
             EngineHost.RegisterScene("Launch", () => new GameObject("GameApplication").AddComponent<GameApplication>());
@@ -30,13 +28,6 @@ namespace Host
 
         static void BuildGameScene()
         {
-            // In the editor the developer opens this scene directly, with the application object in it.
-            if (Application.isEditor && !sEditorAppMade)
-            {
-                sEditorAppMade = true;
-                new GameObject("GameApplication").AddComponent<GameApplication>();
-            }
-
             GameObject scene = new GameObject("GameScene");
             GameObject cam = Child(scene, "Camera");
             cam.tag = "MainCamera";

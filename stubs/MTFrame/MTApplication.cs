@@ -1,6 +1,6 @@
 // Stand-in for the maker's framework (MTApplication): the app services the game calls (sign-in,
 // notifications, haptics, analytics, ads, rating, share, achievements). No real service is reached:
-// each call prints one line (DESIGN "What the stand-ins print"); nothing is ever bought.
+// each call prints one line; nothing is ever bought.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

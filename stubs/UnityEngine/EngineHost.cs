@@ -38,7 +38,8 @@ namespace UnityEngine
         internal static bool HasScene(string name) => s_Scenes.ContainsKey(name);
         public static void PressKey(KeyCode key) => s_PendingKeys.Add(key);
 
-        // One frame of 1/60 s, in the order of DESIGN.md "Time and the player loop".
+        // One frame of 1/60 s: pending Starts, fixed steps, Update, timers, coroutines, animators,
+        // end of frame, deferred destroys, a pending scene load.
         public static void Step()
         {
             if (hasQuit) return;
