@@ -52,46 +52,6 @@ public class StringTemplate
 
     #region 取得模版函数
     /// <summary>
-    /// Prefix match on whole segments. Lis(1) builds "1:", which matches the keys "1" and "1:2" but
-    /// not "10". With no keys the prefix is empty, so every row matches.
-    /// </summary>
-    public static List<StringTemplate> Lis(params object[] keys)
-    {
-        Serialize();
-        
-        string key="";
-        
-        foreach (var k in keys)
-        {
-            key+=k.ToString()+":";
-        }
-        
-        List<StringTemplate> tem=new List<StringTemplate>();
-
-        
-		foreach (var pair in msData)
-        {
-            if((pair.Key.ToString()+":").StartsWith(key)==true)
-            {
-                tem.Add(pair.Value);
-            }
-        }
-        return tem;
-    }
-
-    
-
-	/// <summary>
-	/// Returns the cached dictionary itself, so changes made by a caller change every later lookup.
-	/// </summary>
-	public static Dictionary<string, StringTemplate> Dic()
-    {
-        Serialize();
-        return msData;
-
-    }
-
-    /// <summary>
     /// Joins the keys with ':', so Tem(3, 2) looks up "3:2". Returns null when the key is absent,
     /// and throws when no keys are given.
     /// </summary>

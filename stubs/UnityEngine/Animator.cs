@@ -27,7 +27,6 @@ namespace UnityEngine
         public Dictionary<string, AnimatorClip> clips = new Dictionary<string, AnimatorClip>();
         // Optional transitions from prefab data: "boolStates": {"Die=false": "player@Reborn"} plays that state when SetBool changes Die to false
         public Dictionary<string, string> boolStates = new Dictionary<string, string>();
-        public string defaultState = "";
 
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         string state;
@@ -62,10 +61,10 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo { name = state ?? defaultState };
+            return new AnimatorStateInfo { name = state };
         }
 
-        // Advances the current clip: fires its events as their times pass, then returns to the default state
+        // Advances the current clip: fires its events as their times pass, then leaves the state
         internal void Step(float dt)
         {
             if (clip == null) return;
@@ -80,7 +79,7 @@ namespace UnityEngine
             if (time >= clip.length)
             {
                 clip = null;
-                state = defaultState;
+                state = null;
             }
         }
     }

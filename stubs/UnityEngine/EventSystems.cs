@@ -19,21 +19,13 @@ public partial class EventSystem : UIBehaviour
     public static EventSystem current { get; set; }
 }
 
-public partial class BaseEventData
+public partial class PointerEventData
 {
-    public BaseEventData(EventSystem eventSystem) { }
-}
-
-public partial class PointerEventData : BaseEventData
-{
-    public enum InputButton { Left }
-
-    public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+    public PointerEventData(EventSystem eventSystem) { }
 
     public Vector2 position { get; set; }
     public Vector2 delta { get; set; }
     public Vector2 pressPosition { get; set; }
     public GameObject pointerEnter { get; set; }
     public GameObject pointerPress { get; set; }
-    public InputButton button { get; set; }
 }

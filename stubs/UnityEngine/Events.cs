@@ -4,7 +4,6 @@ using System.Collections.Generic;
 namespace UnityEngine.Events;
 
 public delegate void UnityAction();
-public delegate void UnityAction<T0>(T0 arg0);
 
 public partial class UnityEvent
 {

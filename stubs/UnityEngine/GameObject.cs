@@ -11,7 +11,6 @@ namespace UnityEngine
         internal bool m_Active = true, m_Inert, m_DontDestroy;
 
         public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false, false) { }

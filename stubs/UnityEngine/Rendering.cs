@@ -32,12 +32,6 @@ public partial class Material : Object
 
     internal Material() { }
 
-    public Material(Material source)
-    {
-        name = source.name;
-        m_Props.CopyFrom(source.m_Props);
-    }
-
     public void SetColor(string name, Color value) => m_Props.SetColor(name, value);
     public void SetFloat(string name, float value) => m_Props.SetFloat(name, value);
     public float GetFloat(string name) => m_Props.GetFloat(name);
@@ -46,7 +40,6 @@ public partial class Material : Object
 public partial class Renderer : Component
 {
     Material[] m_Materials = new Material[0];
-    readonly HashSet<Material> m_Instances = new HashSet<Material>();
     // Property blocks by material index; -1 is the whole-renderer block.
     readonly Dictionary<int, MaterialPropertyBlock> m_Blocks = new Dictionary<int, MaterialPropertyBlock>();
 
@@ -68,19 +61,7 @@ public partial class Renderer : Component
         set => m_Materials = value == null ? new Material[0] : (Material[])value.Clone();
     }
 
-    // Like Unity, reading material(s) gives this renderer its own copies of shared materials.
-    public Material material { get => m_Materials.Length > 0 ? Own(0) : null; set => sharedMaterial = value; }
-
-    Material Own(int i)
-    {
-        Material m = m_Materials[i];
-        if (m != null && !m_Instances.Contains(m))
-        {
-            m_Materials[i] = m = new Material(m) { name = m.name + " (Instance)" };
-            m_Instances.Add(m);
-        }
-        return m;
-    }
+    public Material material { set => sharedMaterial = value; }
 
     public void SetPropertyBlock(MaterialPropertyBlock properties) => SetPropertyBlock(properties, -1);
     public void GetPropertyBlock(MaterialPropertyBlock properties) => GetPropertyBlock(properties, -1);

@@ -1,6 +1,5 @@
-// Stand-in for Social and UnityEngine.SocialPlatforms (Unity engine): a local sign-in that succeeds at once; reports are printed and kept.
+// Stand-in for Social and UnityEngine.SocialPlatforms (Unity engine): a local sign-in that succeeds at once; reports are printed.
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine.SocialPlatforms;
 
@@ -17,9 +16,6 @@ namespace UnityEngine
 {
     public static partial class Social
     {
-        // Every report line, in order, for the host and tests.
-        public static readonly List<string> reports = new List<string>();
-
         public static ILocalUser localUser { get; } = new LocalUser();
 
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
@@ -36,7 +32,6 @@ namespace UnityEngine
 
         static void Report(string line, Action<bool> callback)
         {
-            reports.Add(line);
             Console.WriteLine(line);
             if (callback != null) callback(true);
         }

@@ -30,21 +30,16 @@ public partial class Text : Graphic
     public int fontSize { get; set; } = 14;
 }
 
-public partial class Selectable : UIBehaviour
-{
-    public bool interactable { get; set; } = true;
-}
-
-public partial class Button : Selectable, IPointerClickHandler
+public partial class Button : UIBehaviour, IPointerClickHandler
 {
     public partial class ButtonClickedEvent : UnityEvent { }
 
     public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
 
-    // Unity's rule: a left click on an active, interactable button invokes onClick.
+    // Unity's rule: a click on an active button invokes onClick.
     public virtual void OnPointerClick(PointerEventData eventData)
     {
-        if (eventData.button == PointerEventData.InputButton.Left && IsActive() && interactable)
+        if (IsActive())
             onClick.Invoke();
     }
 }
