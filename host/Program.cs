@@ -65,13 +65,13 @@ namespace Host
         static bool SetRemote(string pair)
         {
             int eq = pair.IndexOf('=');
-            string value = pair.Substring(eq + 1);
             if (eq <= 0)
                 return false;
+            string key = pair.Substring(0, eq), value = pair.Substring(eq + 1);
             if (bool.TryParse(value, out bool b))
-                RemoteSettings.Set(pair.Substring(0, eq), b);
+                RemoteSettings.Set(key, b);
             else if (int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out int n))
-                RemoteSettings.Set(pair.Substring(0, eq), n);
+                RemoteSettings.Set(key, n);
             else
                 return false;
             return true;
