@@ -131,6 +131,7 @@ public class DieState : ActorState
 public class RebornState : ActorState
 {
     private Actor _actor;
+    private bool _isRebornPlayed;
 
     public override ActorStateType StateType
     {
@@ -140,6 +141,7 @@ public class RebornState : ActorState
     public override void Enter(params object[] param)
     {
         _actor = param[0] as Actor;
+        _isRebornPlayed = false;
 
         if (_actor != null)
         {
@@ -152,9 +154,13 @@ public class RebornState : ActorState
 
     public override void Update()
     {
-        // Only layer 0 is checked. Once it is no longer playing player@Reborn, the actor returns
-        // to Idle.
-        if (_actor._animator.GetCurrentAnimatorStateInfo(0).IsName("player@Reborn") == false)
+        // Only layer 0 is checked. The animator reaches player@Reborn a frame or more after Enter;
+        // once it has played it and left it, the actor returns to Idle.
+        if (_actor._animator.GetCurrentAnimatorStateInfo(0).IsName("player@Reborn"))
+        {
+            _isRebornPlayed = true;
+        }
+        else if (_isRebornPlayed)
         {
             _actor.TransState(ActorStateType.Idle);
         }

@@ -20,7 +20,7 @@ public class CombineMeshes : MonoBehaviour {
         //遍历每个子对象，获取Mesh信息
         for (int i = 0; i < meshFilters.Length; i++) {
             combine[i].mesh = meshFilters[i].sharedMesh;
-            combine[i].transform = meshFilters[i].transform.localToWorldMatrix;
+            combine[i].transform = transform.worldToLocalMatrix * meshFilters[i].transform.localToWorldMatrix;
             // Children are hidden so the merged mesh is not drawn twice.
             meshRenders[i].enabled = false;//关闭子对象显示
         }

@@ -284,7 +284,8 @@ public class Guard : ObjectBase
     /// <param name="ignoreY">不考虑垂直距离</param>
     public bool MoveTo(Vector3 destination, float acceleration, float stopDistance, bool ignoreY)
     {
-        Vector3 distance = destination - this.transform.position;
+        // Waypoints are local to the level object, so the guard moves in its parent's space.
+        Vector3 distance = destination - this.transform.localPosition;
 
         if (ignoreY)
         {
@@ -298,7 +299,7 @@ public class Guard : ObjectBase
             return true;
 
         // MoveTowards never overshoots. Speed is scaled by the level-wide SpeedScale.
-        this.transform.position = Vector3.MoveTowards(transform.position, destination, speed * Singleton<LevelManager>.Instance.SpeedScale * Time.deltaTime);
+        this.transform.localPosition = Vector3.MoveTowards(transform.localPosition, destination, speed * Singleton<LevelManager>.Instance.SpeedScale * Time.deltaTime);
         return false;
     }
 

@@ -178,10 +178,9 @@ public class HandlePanel : EffectWidget
 
 
 
-        // These fades carry no id, so Hide cannot kill them and they may still raise alpha
-        // afterwards.
-        DOTween.ToAlpha(() => bgImage.color, x => bgImage.color = x, 0.3f, 0.2f);
-        DOTween.ToAlpha(() => circleImage.color, x => circleImage.color = x, 0.3f, 0.2f);
+        // The fades carry the ids Hide kills, so they cannot raise alpha after it.
+        DOTween.ToAlpha(() => bgImage.color, x => bgImage.color = x, 0.3f, 0.2f).SetId("bgImage");
+        DOTween.ToAlpha(() => circleImage.color, x => circleImage.color = x, 0.3f, 0.2f).SetId("circleImage");
         // Both tweens share the id "BGMove"; pointer-down kills both through that id.
         Rect_BG_Rocker.DOAnchorPos(savePos, 0.2f).SetId("BGMove");  //回归
         Rect_Circle.DOAnchorPos(savePos, 0.2f).SetId("BGMove");  //回归

@@ -16,11 +16,11 @@ public class ItemBoom : ItemBase
 
     void OnTriggerEnter(Collider other)
     {
-        // isTrigger arms each bomb only once; the fuse is a fixed 2 s.
+        // isTrigger arms each bomb only once; the fuse lasts BoomDelay seconds.
         if (other.gameObject.tag == "Player" && !isTrigger)
         {
             isTrigger = true;
-            Invoke("Boom", 2f);
+            Invoke("Boom", BoomDelay);
         }
     }
 

@@ -56,7 +56,7 @@ public class ItemTrigger : ItemTriggerBase
     {
         if (isTriggerOn)
         {
-            animator.Play("TriggerWall@On");
+            animator.Play("Trigger@On");
 
         }
         else

@@ -851,14 +851,6 @@
 
         public void Trans(ItemTrans trans, Transform playerTrans)
         {
-            isTrans = true;
-
-            // Slows the game to half speed during the jump. The tween uses unscaled time
-            // (SetUpdate(true)), so the jump still takes 0.5 real seconds, and its completion
-            // restores normal speed.
-            Time.timeScale = 0.5f;
-
-
             foreach (ItemTrans it in allTrans)
             {
                 // The partner is the other teleport with the same id but a different order. Only
@@ -866,6 +858,13 @@
                 // false.
                 if (it.id == trans.id && it.order != trans.order)
                 {
+                    isTrans = true;
+
+                    // Slows the game to half speed during the jump. The tween uses unscaled time
+                    // (SetUpdate(true)), so the jump still takes 0.5 real seconds, and its
+                    // completion restores normal speed.
+                    Time.timeScale = 0.5f;
+
                     Vector3 targetVector3 = it.transform.position;
                     targetVector3.y = 0f;
                     float distance = Vector3.Distance(playerTrans.transform.position, targetVector3);

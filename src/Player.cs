@@ -202,8 +202,7 @@ public class Player : ObjectBase {
 				{
 					if (col.transform == transform)
 					{
-						// hitInfo here can hold a leftover value from the raycast above.
-						Debug.Log("hitInfo " + hitInfo.transform.name);
+						Debug.Log("hitInfo " + col.transform.name);
 						Die();
 						break;
 					}

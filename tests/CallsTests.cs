@@ -53,6 +53,8 @@ public class CallsTests
         actor.Reborn();
         actor.Die();
         Assert.Equal(ActorStateType.Reborn, actor._curState.StateType);
+        GameScene.Run(0.05f);                            // the animator reaches player@Reborn a frame later
+        Assert.Equal(ActorStateType.Reborn, actor._curState.StateType);
         GameScene.Run(1.2f);
         Assert.Equal(ActorStateType.Idle, actor._curState.StateType);
         ActorManager.Instance.RemoveActor(903);
@@ -102,6 +104,7 @@ public class CallsTests
     {
         GameScene.Boot();
         GameObject root = new GameObject("Combined");
+        root.transform.position = new Vector3(5, 0, 0);
         Material[] mats = { Resources.Load<Material>("Entities/Materials/LevelMaterials/finish1/Wall"),
             Resources.Load<Material>("Entities/Materials/LevelMaterials/finish1/Wall2") };
         for (int i = 0; i < 2; i++)
@@ -113,7 +116,8 @@ public class CallsTests
             child.AddComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new[] { Vector3.up } };
         }
         root.AddComponent<CombineMeshes>().CombineMeshs();
-        Assert.Equal(2, root.GetComponent<MeshFilter>().mesh.vertices.Length);
+        // The merged mesh is drawn through the parent's transform, so it holds the children in the parent's space.
+        Assert.Equal(new[] { new Vector3(1, 1, 0), new Vector3(3, 1, 0) }, root.GetComponent<MeshFilter>().mesh.vertices);
         Assert.Equal(mats, root.GetComponent<MeshRenderer>().sharedMaterials);
         Assert.All(root.GetComponentsInChildren<MeshRenderer>(), r => Assert.Equal(r.gameObject == root, r.enabled));
         UnityEngine.Object.Destroy(root);

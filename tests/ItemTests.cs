@@ -41,6 +41,26 @@ public class ItemTests
         Assert.Contains("panel Fail1Panel", run.Look(1));
         Assert.DoesNotContain("B", Map(run, 2));
         Assert.DoesNotContain("G", Map(run, 2));
+
+        // A blast on the player's own spot finds no ray to it; the overlap check still kills.
+        GameScene.Boot();
+        LevelManager level = Singleton<LevelManager>.Instance;
+        bool dead = level.isDie, paused = level.isPause;
+        level.isDie = true;                              // keeps the booted level's fail flow out of it
+        level.isPause = false;                           // the home screen holds the level paused
+        GameObject layer = new GameObject("BlastTestLayer");
+        PlayerActor player = CandyUtils.InstantiatePrefab("Entities/Prefabs/Player", layer).GetComponent<PlayerActor>();
+        player.GetComponent<Player>().IsRealStart = true;
+        GameObject bomb = CandyUtils.InstantiatePrefab("Entities/Prefabs/Item_Boom", layer);
+        player.transform.position = bomb.transform.position = new Vector3(0, 0, 60);
+        GameScene.Run(0.05f);
+        CandyUtils.FindGameObject(bomb, "BoomCollider").SetActive(true);
+        GameScene.Run(0.05f);
+        Assert.Equal(ActorStateType.Die, player._curState.StateType);
+        level.isDie = dead;
+        level.isPause = paused;
+        player.sHandlePanel.Show();
+        UnityEngine.Object.Destroy(layer);
     }
 
     [Fact]
@@ -74,6 +94,16 @@ public class ItemTests
         Assert.InRange(end[1], 4.2f, 4.8f);
         Assert.Equal(end, later);
         Assert.Single(run.Output.Split('\n'), l => l == "sound play Trans");
+
+        // A pad whose id has no partner sends nowhere and leaves the game at full speed.
+        GameScene.Boot();
+        GameObject lone = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Entities/Prefabs/Item_Trans"));
+        ItemTrans pad = lone.GetComponent<ItemTrans>();
+        pad.id = 9;
+        Singleton<LevelManager>.Instance.Trans(pad, lone.transform);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(Singleton<LevelManager>.Instance.isTrans);
+        UnityEngine.Object.Destroy(lone);
     }
 
     [Fact]
@@ -87,6 +117,26 @@ public class ItemTests
         Assert.InRange(Player(run, 1)[0], -2.4f, -2.2f);
         Assert.InRange(Player(run, 1)[1], -1.8f, -1.4f);
         Assert.Equal(2, run.Output.Split('\n').Count(l => l == "sound play Switch"));
+
+        // The switch's own on and off animations turn its button to the on half and back.
+        GameScene.Boot();
+        GameObject layer = new GameObject("SwitchTestLayer");
+        ItemTrigger trigger = CandyUtils.InstantiatePrefab("Entities/Prefabs/Item_Trigger", layer).GetComponent<ItemTrigger>();
+        trigger.id = 1;
+        GameScene.Run(0.05f);
+        var block = new MaterialPropertyBlock();
+        float Offset()
+        {
+            CandyUtils.FindGameObject(layer, "button1").GetComponent<MeshRenderer>().GetPropertyBlock(block, 1);
+            return block.GetVector("_MainTex_ST").z;
+        }
+        trigger.TriggerSwitch();
+        GameScene.Run(0.3f);
+        Assert.Equal(0.5f, Offset());
+        trigger.TriggerSwitch();
+        GameScene.Run(0.3f);
+        Assert.Equal(0f, Offset());
+        UnityEngine.Object.Destroy(layer);
     }
 
     [Fact]

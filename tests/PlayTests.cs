@@ -36,11 +36,13 @@ public class PlayTests
 
     static readonly FieldInfo sPointNo = typeof(Guard).GetField("currentPointNo", BindingFlags.NonPublic | BindingFlags.Instance);
 
-    // A guard at (0,0,0) with waypoints Guard_01_01..03 at the other corners of a unit square.
-    static Guard MakeGuard(LevelScriptObject.LoopType loop, int points = 4)
+    // A guard at (0,0,0) with waypoints Guard_01_01..03 at the other corners of a unit square,
+    // all in the space of a root placed at the given point.
+    static Guard MakeGuard(LevelScriptObject.LoopType loop, int points = 4, Vector3 at = default)
     {
         GameScene.Boot();
         GameObject root = new GameObject("GuardRoot");
+        root.transform.position = at;
         GameObject prefab = Resources.Load<GameObject>("Entities/Prefabs/Guard");
         Vector3[] pos = { Vector3.zero, new Vector3(1, 0, 0), new Vector3(1, 0, 1), new Vector3(0, 0, 1) };
         Guard guard = null;
@@ -77,6 +79,19 @@ public class PlayTests
         // The far end bounces to count - 2; the near end lands on 0 again before turning.
         Assert.Equal(new[] { 2, 3, 2, 1, 0, 0, 1 }, Steps(pingpong, 7));
         Assert.False(pingpong.isReverse);
+
+        // A level root away from the origin: the guard walks its path in the root's space.
+        Guard moved = MakeGuard(LevelScriptObject.LoopType.Loop, 4, new Vector3(0, 0, 40));
+        moved.transform.parent.gameObject.SetActive(true);
+        moved.RealStart();
+        LevelManager level = Singleton<LevelManager>.Instance;
+        bool paused = level.isPause;                     // the home screen holds the level paused
+        level.isPause = false;
+        GameScene.Run(0.2f);
+        level.isPause = paused;
+        moved.transform.parent.gameObject.SetActive(false);
+        Assert.Equal(0f, moved.transform.localPosition.z);
+        Assert.InRange(moved.transform.localPosition.x, 0.3f, 1f);
     }
 
     [Fact]

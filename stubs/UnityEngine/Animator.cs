@@ -29,7 +29,7 @@ namespace UnityEngine
         public Dictionary<string, string> boolStates = new Dictionary<string, string>();
 
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-        string state;
+        string state, pendingState;
         AnimatorClip clip;
         float time;
         int nextEvent, generation;
@@ -38,7 +38,8 @@ namespace UnityEngine
         {
             bool changed = GetBool(name) != value;
             bools[name] = value;
-            if (changed && boolStates.TryGetValue(name + "=" + (value ? "true" : "false"), out string s)) Play(s);
+            // As in Unity, the transition shows from the next animator step on
+            if (changed && boolStates.TryGetValue(name + "=" + (value ? "true" : "false"), out string s)) pendingState = s;
         }
         public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
 
@@ -51,6 +52,7 @@ namespace UnityEngine
         public void Play(string stateName)
         {
             state = stateName;
+            pendingState = null;
             generation++;
             clip = null;
             if (clips != null) clips.TryGetValue(stateName, out clip);
@@ -67,6 +69,11 @@ namespace UnityEngine
         // Advances the current clip: fires its events as their times pass, then leaves the state
         internal void Step(float dt)
         {
+            if (pendingState != null)
+            {
+                Play(pendingState);
+                return;
+            }
             if (clip == null) return;
             int gen = generation;
             time += dt;

@@ -211,6 +211,20 @@ namespace UnityEngine
             m10 * v.x + m11 * v.y + m12 * v.z,
             m20 * v.x + m21 * v.y + m22 * v.z);
 
+        // b first, then a
+        public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b) => Affine(p => a.MultiplyPoint3x4(b.MultiplyPoint3x4(p)));
+
+        // The matrix of an affine point map, read from where it sends the origin and the unit axes
+        internal static Matrix4x4 Affine(Func<Vector3, Vector3> f)
+        {
+            Vector3 o = f(Vector3.zero), x = f(Vector3.right) - o, y = f(Vector3.up) - o, z = f(Vector3.forward) - o;
+            return new Matrix4x4
+            {
+                m00 = x.x, m01 = y.x, m02 = z.x, m03 = o.x,
+                m10 = x.y, m11 = y.y, m12 = z.y, m13 = o.y,
+                m20 = x.z, m21 = y.z, m22 = z.z, m23 = o.z,
+            };
+        }
     }
 
     public partial struct Color

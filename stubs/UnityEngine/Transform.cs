@@ -56,19 +56,8 @@ namespace UnityEngine
 
         static float Div(float a, float b) => b == 0f ? 0f : a / b;
 
-        public Matrix4x4 localToWorldMatrix
-        {
-            get
-            {
-                Vector3 o = TransformPoint(Vector3.zero), x = TransformPoint(Vector3.right) - o, y = TransformPoint(Vector3.up) - o, z = TransformPoint(Vector3.forward) - o;
-                return new Matrix4x4
-                {
-                    m00 = x.x, m01 = y.x, m02 = z.x, m03 = o.x,
-                    m10 = x.y, m11 = y.y, m12 = z.y, m13 = o.y,
-                    m20 = x.z, m21 = y.z, m22 = z.z, m23 = o.z,
-                };
-            }
-        }
+        public Matrix4x4 localToWorldMatrix => Matrix4x4.Affine(TransformPoint);
+        public Matrix4x4 worldToLocalMatrix => Matrix4x4.Affine(InverseTransformPoint);
 
         public void SetParent(Transform p) => SetParent(p, true);
 
