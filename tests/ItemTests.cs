@@ -45,15 +45,15 @@ public class ItemTests
         // A blast on the player's own spot finds no ray to it; the overlap check still kills.
         GameScene.Boot();
         LevelManager level = Singleton<LevelManager>.Instance;
-        bool dead = level.isDie, paused = level.isPause;
-        level.isDie = true;                              // keeps the booted level's fail flow out of it
-        level.isPause = false;                           // the home screen holds the level paused
         GameObject layer = new GameObject("BlastTestLayer");
         PlayerActor player = CandyUtils.InstantiatePrefab("Entities/Prefabs/Player", layer).GetComponent<PlayerActor>();
         player.GetComponent<Player>().IsRealStart = true;
         GameObject bomb = CandyUtils.InstantiatePrefab("Entities/Prefabs/Item_Boom", layer);
         player.transform.position = bomb.transform.position = new Vector3(0, 0, 60);
-        GameScene.Run(0.05f);
+        GameScene.Run(0.05f);                            // a panel an earlier test left may pause the level here
+        bool dead = level.isDie, paused = level.isPause;
+        level.isDie = true;                              // keeps the booted level's fail flow out of it
+        level.isPause = false;                           // the home screen holds the level paused
         CandyUtils.FindGameObject(bomb, "BoomCollider").SetActive(true);
         GameScene.Run(0.05f);
         Assert.Equal(ActorStateType.Die, player._curState.StateType);
