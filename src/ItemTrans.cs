@@ -25,25 +25,25 @@ public class ItemTrans : ItemBase
     public Color GetTransColor()
     {
         int index = this.id;
-        Color cc1 = default(Color);
+        Color color = default(Color);
         if (index == 1)
         {
-            cc1 = new Color(33f / 255, 252f / 255, 255f / 255); //蓝色
+            color = new Color(33f / 255, 252f / 255, 255f / 255); //蓝色
         }
         else if (index == 2)
         {
-            cc1 = new Color(33f / 255, 255f / 255, 169f / 255); //绿色
+            color = new Color(33f / 255, 255f / 255, 169f / 255); //绿色
         }
         else if (index == 3)
         {
-            cc1 = new Color(200f / 255, 255f / 255, 33f / 255); //黄色
+            color = new Color(200f / 255, 255f / 255, 33f / 255); //黄色
         }
         else if (index == 4)
         {
-            cc1 = new Color(255f / 255, 174f / 255, 33f / 255); //红色
+            color = new Color(255f / 255, 174f / 255, 33f / 255); //红色
         }
 
-        return cc1;
+        return color;
     }
 
     /// <summary>
@@ -51,25 +51,23 @@ public class ItemTrans : ItemBase
     /// </summary>
     void SetColorByIndex()
     {
-        Color cc1 = default(Color);
+        Color color = GetTransColor();
 
-        cc1 = GetTransColor();
+        SpriteRenderer lightRenderer = CandyUtils.FindGameObject(this.gameObject, "light").GetComponent<SpriteRenderer>();
+        ParticleSystem star = CandyUtils.FindGameObject(this.gameObject, "star").GetComponent<ParticleSystem>();
+        ParticleSystem.MainModule main;
+        ParticleSystem actionStar = CandyUtils.FindGameObject(this.gameObject, "action_star").GetComponent<ParticleSystem>();
 
-        SpriteRenderer eh = CandyUtils.FindGameObject(this.gameObject, "light").GetComponent<SpriteRenderer>();
-        ParticleSystem ep = CandyUtils.FindGameObject(this.gameObject, "star").GetComponent<ParticleSystem>();
-        ParticleSystem.MainModule em;
-        ParticleSystem epa = CandyUtils.FindGameObject(this.gameObject, "action_star").GetComponent<ParticleSystem>();
+        main = star.main;
+        main.startColor = color;
 
-        em = ep.main;
-        em.startColor = (ParticleSystem.MinMaxGradient)cc1;
+        main = action_light.main;
+        main.startColor = color;
 
-        em = action_light.main;
-        em.startColor = (ParticleSystem.MinMaxGradient)cc1;
+        main = actionStar.main;
+        main.startColor = color;
 
-        em = epa.main;
-        em.startColor = (ParticleSystem.MinMaxGradient)cc1;
-
-        eh.color = cc1;
+        lightRenderer.color = color;
     }
 
     public void PlayTransPrticle()

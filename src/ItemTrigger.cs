@@ -12,7 +12,7 @@ public class ItemTrigger : ItemTriggerBase
     MeshRenderer mMeshRender;
     GameObject buttonGo;
 
-    MaterialPropertyBlock mpb2;
+    MaterialPropertyBlock mpb;
 
     bool isTriggerOn;
 
@@ -26,13 +26,12 @@ public class ItemTrigger : ItemTriggerBase
 
 	void Start ()
     {
-        int index = this.id;
         // Shows the button child matching the id; id 2 shows "button2".
-        buttonGo = CandyUtils.FindGameObject(this.gameObject, "button" + index);
+        buttonGo = CandyUtils.FindGameObject(this.gameObject, "button" + id);
         buttonGo.SetActive(true);
 
         mMeshRender = buttonGo.GetComponent<MeshRenderer>();
-        mpb2 = new MaterialPropertyBlock();
+        mpb = new MaterialPropertyBlock();
         animator = GetComponent<Animator>();
         // The starting state comes from the level data.
         isTriggerOn = blockProperty.isTriggerOn;
@@ -80,17 +79,17 @@ public class ItemTrigger : ItemTriggerBase
     /// </summary>
     public void ChangeButton(bool state)
     {
-        mMeshRender.GetPropertyBlock(mpb2, 1);
+        mMeshRender.GetPropertyBlock(mpb, 1);
 
         if (state)
         {
-            mpb2.SetVector("_MainTex_ST", new Vector4(0.5f, 1, 0.5f, 0));
-            mMeshRender.SetPropertyBlock(mpb2, 1);
+            mpb.SetVector("_MainTex_ST", new Vector4(0.5f, 1, 0.5f, 0));
+            mMeshRender.SetPropertyBlock(mpb, 1);
         }
         else
         {
-            mpb2.SetVector("_MainTex_ST", new Vector4(0.5f, 1, 0, 0));
-            mMeshRender.SetPropertyBlock(mpb2, 1);
+            mpb.SetVector("_MainTex_ST", new Vector4(0.5f, 1, 0, 0));
+            mMeshRender.SetPropertyBlock(mpb, 1);
         }
     }
 

@@ -67,35 +67,35 @@ public class ItemTriggerWall : ItemBase
 
         if (index == 1)
         {
-            b1.SetColor("_MainColor", (Color)new Color32(25, 132, 148, 255));
-            b2.SetColor("_MainColor", (Color)new Color32(68, 198, 217, 255));
+            b1.SetColor("_MainColor", new Color32(25, 132, 148, 255));
+            b2.SetColor("_MainColor", new Color32(68, 198, 217, 255));
 
         }
         else if (index == 2)
         {
-            b1.SetColor("_MainColor", (Color)new Color32(181, 126, 32, 255));
-            b2.SetColor("_MainColor", (Color)new Color32(239, 214, 74, 255));
+            b1.SetColor("_MainColor", new Color32(181, 126, 32, 255));
+            b2.SetColor("_MainColor", new Color32(239, 214, 74, 255));
         }
         else if (index == 3)
         {
-            b1.SetColor("_MainColor", (Color)new Color32(120, 166, 46, 255));
-            b2.SetColor("_MainColor", (Color)new Color32(202, 233, 92, 255));
+            b1.SetColor("_MainColor", new Color32(120, 166, 46, 255));
+            b2.SetColor("_MainColor", new Color32(202, 233, 92, 255));
         }
         else if (index == 4)
         {
-            b1.SetColor("_MainColor", (Color)new Color32(46, 166, 122, 255));
-            b2.SetColor("_MainColor", (Color)new Color32(78, 235, 174, 255));
+            b1.SetColor("_MainColor", new Color32(46, 166, 122, 255));
+            b2.SetColor("_MainColor", new Color32(78, 235, 174, 255));
         }
 
-        MeshRenderer eh = CandyUtils.FindGameObject(this.gameObject, "Wall").GetComponent<MeshRenderer>();
-        MeshRenderer ep = CandyUtils.FindGameObject(this.gameObject, "circle1").GetComponent<MeshRenderer>();
-        MeshRenderer epa = CandyUtils.FindGameObject(this.gameObject, "circle2").GetComponent<MeshRenderer>();
-        MeshRenderer epk = CandyUtils.FindGameObject(this.gameObject, "circle3").GetComponent<MeshRenderer>();
+        MeshRenderer wallRenderer = CandyUtils.FindGameObject(this.gameObject, "Wall").GetComponent<MeshRenderer>();
+        MeshRenderer circle1Renderer = CandyUtils.FindGameObject(this.gameObject, "circle1").GetComponent<MeshRenderer>();
+        MeshRenderer circle2Renderer = CandyUtils.FindGameObject(this.gameObject, "circle2").GetComponent<MeshRenderer>();
+        MeshRenderer circle3Renderer = CandyUtils.FindGameObject(this.gameObject, "circle3").GetComponent<MeshRenderer>();
 
         // The wall and circle2 take the darker colour; circle1 and circle3 take the lighter one.
-        eh.SetPropertyBlock(b1);
-        ep.SetPropertyBlock(b2);
-        epa.SetPropertyBlock(b1);
-        epk.SetPropertyBlock(b2);
+        wallRenderer.SetPropertyBlock(b1);
+        circle1Renderer.SetPropertyBlock(b2);
+        circle2Renderer.SetPropertyBlock(b1);
+        circle3Renderer.SetPropertyBlock(b2);
     }
 }

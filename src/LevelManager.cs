@@ -197,7 +197,7 @@
             mEndLessLevelList.Clear();
             // Every level number from 1 to 90 is shuffled and then dealt out one at a time, so
             // none repeats until the list runs out and is rebuilt.
-            for (int i = 1; i <= 90; i++)
+            for (int i = 1; i <= maxLevelCount; i++)
             {
                 mEndLessLevelList.Add(i);
             }
@@ -647,7 +647,7 @@
                 if (ob.order == 0)
                 {
                     Guard guard = (Guard) ob;
-                    allGuardList.Add((Guard) ob);
+                    allGuardList.Add(guard);
                 }
             }
             else if (ob.GetObjectType() == ObjectBase.ObjectType.Wall)
@@ -703,11 +703,11 @@
                 }
             }
 
-            foreach (ItemTrigger ss in allTrigger)
+            foreach (ItemTrigger itemTrigger in allTrigger)
             {
-                if (ss.id == trigger.id)
+                if (itemTrigger.id == trigger.id)
                 {
-                    ss.TriggerSwitch();
+                    itemTrigger.TriggerSwitch();
                 }
             }
         }
@@ -1069,7 +1069,7 @@
             sequence.Append(obj.transform.DOBlendableRotateBy(new Vector3(0, -5, 0), 6).SetEase(Ease.Linear));
 
             sequence.SetLoops(-1);
-            // StopSceneRotation kills the tween through this id.
+            // SceneRotateStop kills the tween through this id.
             sequence.SetId("SceneRotate");
             sequence.SetEase(Ease.Linear);
 
@@ -1250,20 +1250,20 @@
                             // Odd and even whole-number columns move in opposite directions.
                             // Because the remainder is passed through Abs, a negative odd column
                             // also counts as odd.
-                            int randomZ = Mathf.Abs(Mathf.CeilToInt(t.localPosition.x) % 2);
-                            if (randomZ == 0)
+                            int side = Mathf.Abs(Mathf.CeilToInt(t.localPosition.x) % 2);
+                            if (side == 0)
                             {
-                                randomZ = -1;
+                                side = -1;
                             }
                             else
                             {
-                                randomZ = 1;
+                                side = 1;
                             }
 
                             // Unity's Random.Range with int bounds accepts them in either order,
                             // so this picks from the same band as Range(80, 100) in the other
                             // variant.
-                            float addY = randomZ * UnityEngine.Random.Range(100, 80);
+                            float addY = side * UnityEngine.Random.Range(100, 80);
                             float addZ = t.localPosition.z;
                             t.DOBlendableLocalMoveBy(new Vector3(addX, addY, addZ), 0.75f)
                                 .OnComplete(() => { GameObject.Destroy(t.gameObject); })
@@ -1286,17 +1286,17 @@
                         else
                         {
                             float addX = t.localPosition.x;
-                            int randomZ = Mathf.Abs(Mathf.CeilToInt(t.localPosition.z) % 2);
-                            if (randomZ == 0)
+                            int side = Mathf.Abs(Mathf.CeilToInt(t.localPosition.z) % 2);
+                            if (side == 0)
                             {
-                                randomZ = -1;
+                                side = -1;
                             }
                             else
                             {
-                                randomZ = 1;
+                                side = 1;
                             }
 
-                            float addY = randomZ * UnityEngine.Random.Range(80, 100);
+                            float addY = side * UnityEngine.Random.Range(80, 100);
                             float addZ = t.localPosition.z;
                             t.DOBlendableLocalMoveBy(new Vector3(addX, addY, addZ), 0.75f)
                                 .OnComplete(() => { GameObject.Destroy(t.gameObject); })
@@ -1442,17 +1442,17 @@
                         to = t.transform.localPosition;
 
                         float addX = 0;
-                        int randomZ = Mathf.Abs(Mathf.CeilToInt(t.localPosition.x) % 2);
-                        if (randomZ == 0)
+                        int side = Mathf.Abs(Mathf.CeilToInt(t.localPosition.x) % 2);
+                        if (side == 0)
                         {
-                            randomZ = -1;
+                            side = -1;
                         }
                         else
                         {
-                            randomZ = 1;
+                            side = 1;
                         }
 
-                        float addY = randomZ * UnityEngine.Random.Range(100, 80);
+                        float addY = side * UnityEngine.Random.Range(100, 80);
                         float addZ = 0;
                         from = t.transform.localPosition + new Vector3(addX, addY, addZ);
                         t.transform.localPosition = from;
@@ -1473,17 +1473,17 @@
                         to = t.transform.localPosition;
 
                         float addX = 0;
-                        int randomZ = Mathf.Abs(Mathf.CeilToInt(t.localPosition.z) % 2);
-                        if (randomZ == 0)
+                        int side = Mathf.Abs(Mathf.CeilToInt(t.localPosition.z) % 2);
+                        if (side == 0)
                         {
-                            randomZ = -1;
+                            side = -1;
                         }
                         else
                         {
-                            randomZ = 1;
+                            side = 1;
                         }
 
-                        float addY = randomZ * UnityEngine.Random.Range(80, 100);
+                        float addY = side * UnityEngine.Random.Range(80, 100);
                         float addZ = 0;
                         from = t.transform.localPosition + new Vector3(addX, addY, addZ);
                         t.transform.localPosition = from;

@@ -51,16 +51,12 @@ public class LevelScriptObject : ScriptableObject, ISerializationCallbackReceive
     public int GetId(int data)
     {
         // 30512 % 10000 = 512, and 512 / 100 = 5. Id and order each range from 0 to 99.
-        int id = data % 10000 / 100;
-
-        return id;
+        return data % 10000 / 100;
     }
 
     public int GetOrder(int data)
     {
-        int index = data % 100;
-
-        return index;
+        return data % 100;
     }
 
     //负责同步游戏和编辑器的格子坐标，XZ轴颠倒

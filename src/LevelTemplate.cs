@@ -73,7 +73,7 @@ public class LevelTemplate
         
 		foreach (var pair in msData)
         {
-            if((pair.Key.ToString()+":").StartsWith(key)==true)
+            if((pair.Key+":").StartsWith(key)==true)
             {
                 tem.Add(pair.Value);
             }
@@ -111,7 +111,7 @@ public class LevelTemplate
             }
         }
         
-		if(msData.TryGetValue(key.ToString() , out LevelTemplate m))
+		if(msData.TryGetValue(key, out LevelTemplate m))
         {
             return m;
         }

@@ -69,7 +69,7 @@ public class SoundTemplate
             }
         }
         
-		if(msData.TryGetValue(key.ToString() , out SoundTemplate m))
+		if(msData.TryGetValue(key, out SoundTemplate m))
         {
             return m;
         }

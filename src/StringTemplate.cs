@@ -69,7 +69,7 @@ public class StringTemplate
             }
         }
         
-		if(msData.TryGetValue(key.ToString() , out StringTemplate m))
+		if(msData.TryGetValue(key, out StringTemplate m))
         {
             return m;
         }
