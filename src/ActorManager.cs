@@ -95,16 +95,16 @@ public class ActorManager : Singleton<ActorManager>
     public Actor GetRangeActor(int uid)
     {
         // Picks uniformly among all other actors. Returns null when no other actor exists.
-        List<int> temp = new List<int>();
+        List<int> otherUids = new List<int>();
         foreach (var key in _actorDic.Keys)
         {
             if (key != uid)
-                temp.Add(key);
+                otherUids.Add(key);
         }
-        if (temp.Count <= 0)
+        if (otherUids.Count <= 0)
             return null;
         Actor result = null;
-        _actorDic.TryGetValue(temp[Random.Range(0, temp.Count)], out result);
+        _actorDic.TryGetValue(otherUids[Random.Range(0, otherUids.Count)], out result);
         return result;
     }
 }

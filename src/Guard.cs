@@ -19,7 +19,7 @@ public class Guard : ObjectBase
     Vector3 startPos;
     Vector3 toPos;
     public float DistanceToTarget;
-    public Quaternion PlayerAnger;
+    public Quaternion targetRotation;
     public Vector3 eulerAngle;
     public Vector3 needRotateAngle;
     public Vector3 toAngle;
@@ -72,21 +72,21 @@ public class Guard : ObjectBase
         WayPointList = new List<Vector3>();
         WayPointList.Add(transform.localPosition);
 
-        int boomNum = 1;
+        int stepNo = 1;
         // Path points are sibling objects named by type name, two-digit id and two-digit step. For
         // example, id 3 gives "_03_01", "_03_02" and so on. The search stops at the first missing
         // step, with at most 99 extra points.
-        while (boomNum < 100)
+        while (stepNo < 100)
         {
             //关卡中顺时针给轨迹赋值
             GameObject go = CandyUtils.FindGameObject(rootGo, string.Format("{0}_{1:00}_{2:00}",
-                                                                    objectType.ToString(), id, boomNum));
+                                                                    objectType.ToString(), id, stepNo));
             if (go == null)
                 break;
 
             WayPointList.Add(go.transform.localPosition);
             blockPropertyList.Add(go.GetComponent<ObjectBase>().blockProperty);
-            boomNum++;
+            stepNo++;
         }
 
         // loopType must be set before GetNextWayPoint, because it picks the stepping rule.
@@ -94,7 +94,7 @@ public class Guard : ObjectBase
         GetNextWayPoint();
 
         // Face the first target at once instead of turning towards it in Update.
-        transform.rotation = PlayerAnger;
+        transform.rotation = targetRotation;
         eulerAngle = transform.rotation.eulerAngles;
 
         needRotateAngle = Vector3.zero;
@@ -139,7 +139,7 @@ public class Guard : ObjectBase
 
         //连续转动
         float angle = transform.rotation.eulerAngles.y;
-        float res = PlayerAnger.eulerAngles.y - angle;
+        float res = targetRotation.eulerAngles.y - angle;
 
         if (Mathf.Abs(res) < 0.01f)
         {
@@ -264,14 +264,13 @@ public class Guard : ObjectBase
 
         toPos = WayPointList[currentPointNo];
         // The wait time belongs to the point being left, not the next target.
-        LevelScriptObject.BlockProperty property = blockPropertyList[lastPointNo];
-        stopTime = property.waitTime;
+        stopTime = blockPropertyList[lastPointNo].waitTime;
 
         // LookRotation needs a non-zero direction, so the heading is kept when the target equals
         // the start.
         if (toPos != startPos)
         {
-            PlayerAnger = Quaternion.LookRotation(toPos - startPos);
+            targetRotation = Quaternion.LookRotation(toPos - startPos);
         }
     }
     

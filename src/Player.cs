@@ -381,15 +381,15 @@ public class Player : ObjectBase {
 	// 吃到普通的一个星球.
 	public void GetItem(Vector3 startPos) {
 		GetItemCount++;
-		var tem = CandyUtils.InstantiatePrefab("Entities/Prefabs/TargetFollow", gameObject);
+		var followGo = CandyUtils.InstantiatePrefab("Entities/Prefabs/TargetFollow", gameObject);
 		// The new item starts at the history slot belonging to its place in the trail, so item n
 		// sits n × separeteTime frames back.
-		tem.transform.position = m_followPos[m_followItems.Count * separeteTime];
-		var item = CandyUtils.FindGameObject(tem, "TargetFollowItem");
+		followGo.transform.position = m_followPos[m_followItems.Count * separeteTime];
+		var item = CandyUtils.FindGameObject(followGo, "TargetFollowItem");
 		item.transform.position = startPos;
 		item.transform.DOLocalJump(Vector3.zero, Random.Range(2, 5), 1, 0.5f);
 		item.transform.DOScale(Vector3.one * 0.5f, .5f);
-		m_followItems.Add(tem.transform);
+		m_followItems.Add(followGo.transform);
 		if (CandyUtils.CanClick("GetItemAnima",0.3f))
         {
             mAnimator.SetTrigger("Get");

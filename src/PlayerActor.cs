@@ -176,7 +176,7 @@ public class PlayerActor : Actor
 
     #region 角色状态操作
 
-    void HandleMoveAngle(Quaternion p1)
+    void HandleMoveAngle(Quaternion orientation)
     {
         if(player.IsRealStart)
         {
@@ -188,7 +188,7 @@ public class PlayerActor : Actor
                 TransState(ActorStateType.Move);
             }
         }
-        PlayerAnger = p1;
+        PlayerAnger = orientation;
       
     }
 
@@ -202,7 +202,7 @@ public class PlayerActor : Actor
     {
         var tempAngle = quaternion.eulerAngles;
         // The ratio moves the nav circle along local x and also scales joystick speed.
-        navCircle.transform.localPosition = new Vector3(1,0,0) * ratio;
+        navCircle.transform.localPosition = Vector3.right * ratio;
         touchSpeedScale = ratio;
     }
 
