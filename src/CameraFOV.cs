@@ -4,7 +4,7 @@ using DG.Tweening;
 
 public class CameraFOV : MonoBehaviour
 {
-	private CinemachineVirtualCamera camera;
+	private CinemachineVirtualCamera virtualCamera;
 	private static bool isFirstIn = true;
 	private float saveFov = 1f;
 
@@ -26,14 +26,14 @@ public class CameraFOV : MonoBehaviour
 		{
 			adaptFovHeight = targetWidth;
 		}
-		camera = GetComponent<CinemachineVirtualCamera>();
-		camera.m_Lens.FieldOfView = 40;
+		virtualCamera = GetComponent<CinemachineVirtualCamera>();
+		virtualCamera.m_Lens.FieldOfView = 40;
 		
-		float adaptRatio = System.Convert.ToSingle(adaptFovHeight * 1.0f / targetWidth);
+		float adaptRatio = adaptFovHeight * 1.0f / targetWidth;
  
-		camera.m_Lens.FieldOfView = camera.m_Lens.FieldOfView * adaptRatio;
+		virtualCamera.m_Lens.FieldOfView = virtualCamera.m_Lens.FieldOfView * adaptRatio;
 		// Baseline that every level fit is scaled from, so repeated fits never compound.
-		saveFov = camera.m_Lens.FieldOfView;
+		saveFov = virtualCamera.m_Lens.FieldOfView;
 	}
 
 	/// <summary>
@@ -45,19 +45,19 @@ public class CameraFOV : MonoBehaviour
 		float widthFov = saveFov * Mathf.Max(width, 13) / 21f;
 		float heightFov = saveFov * Mathf.Max(height, 13) / 30f;
 		
-		float tem = Mathf.Max(widthFov, heightFov);
+		float targetFov = Mathf.Max(widthFov, heightFov);
 		
 		
 		// isFirstIn is static, so only the first call in the whole run snaps. Later calls, even on
 		// new instances, tween over 0.5s.
 		if (!isFirstIn)
 		{
-			DOTween.To(() => camera.m_Lens.FieldOfView, x => camera.m_Lens.FieldOfView = x, tem, 0.5f);
+			DOTween.To(() => virtualCamera.m_Lens.FieldOfView, x => virtualCamera.m_Lens.FieldOfView = x, targetFov, 0.5f);
 		}
 		else
 		{
 			isFirstIn = false;
-			camera.m_Lens.FieldOfView = tem;
+			virtualCamera.m_Lens.FieldOfView = targetFov;
 		}
 	}
 
@@ -65,7 +65,7 @@ public class CameraFOV : MonoBehaviour
 	{
 		// Each call multiplies the current FOV, so repeated calls stack: 1.2 times, then 1.44
 		// times.
-		float tem = camera.m_Lens.FieldOfView * 1.2f;
-		DOTween.To(() => camera.m_Lens.FieldOfView, x => camera.m_Lens.FieldOfView = x, tem, 0.5f);
+		float targetFov = virtualCamera.m_Lens.FieldOfView * 1.2f;
+		DOTween.To(() => virtualCamera.m_Lens.FieldOfView, x => virtualCamera.m_Lens.FieldOfView = x, targetFov, 0.5f);
 	}
 }

@@ -8,8 +8,7 @@ public class DateUtils {
     /// <returns></returns>
     public static string GetDateToday() {
         // Today has no time part, unlike Now below, but both are local time.
-        var dt = System.DateTime.Today;
-        return dt.ToString("yyyy-MM-dd");
+        return System.DateTime.Today.ToString("yyyy-MM-dd");
     }
     /// <summary>
     /// 获取本地日期之前或之后任意数天日期
@@ -17,8 +16,7 @@ public class DateUtils {
     /// <param name="day">天数</param>
     /// <returns></returns>
     public static string GetDateTodayBeforeOrAfter(int day) {
-        DateTime dt = DateTime.Now.AddDays(day);
-        return dt.ToString("yyyy-MM-dd");
+        return DateTime.Now.AddDays(day).ToString("yyyy-MM-dd");
     }
     /// <summary>
     /// 计算日期相差的天数

@@ -7,15 +7,15 @@ using DG.Tweening;
 /// </summary>
 public abstract class EffectWidget : MonoBehaviour
 {
-	RectTransform mCanvasScaler;
+	RectTransform mCanvasRect;
 	CanvasGroup mCanvasGroup;
 	CanvasGroup mCutScreen;
 
 	void Awake()
 	{
-		mCanvasScaler = GameObject.Find("Canvas").GetComponent<RectTransform>();
+		mCanvasRect = GameObject.Find("Canvas").GetComponent<RectTransform>();
 		mCanvasGroup = gameObject.GetComponent<CanvasGroup>();
-		mCutScreen = MTUtils.FindComponent<CanvasGroup>(mCanvasScaler.gameObject, "CutScreen");
+		mCutScreen = MTUtils.FindComponent<CanvasGroup>(mCanvasRect.gameObject, "CutScreen");
 		// Tweens and raycast blocking need a CanvasGroup, so one is added when missing.
 		if (mCanvasGroup == null)
 		{
@@ -39,7 +39,7 @@ public abstract class EffectWidget : MonoBehaviour
 	/// </summary>
 	public void PlaceToSide(int StartPos = 0) // -1 ,0, 1
 	{
-		gameObject.transform.localPosition = new Vector2(0, StartPos * mCanvasScaler.sizeDelta.y);
+		gameObject.transform.localPosition = new Vector2(0, StartPos * mCanvasRect.sizeDelta.y);
 	}
 
 	public void SetBlocksRaycasts(bool isOpen)
@@ -113,7 +113,7 @@ public abstract class EffectWidget : MonoBehaviour
 		SetBlocksRaycasts(false);
 
 		DOTween.Kill(mCanvasGroup);
-		gameObject.transform.DOLocalMove(new Vector2(gameObject.transform.localPosition.x, mCanvasScaler.sizeDelta.y), duration).
+		gameObject.transform.DOLocalMove(new Vector2(gameObject.transform.localPosition.x, mCanvasRect.sizeDelta.y), duration).
 			SetEase(ease).
 			OnComplete(() =>
 			{
@@ -130,7 +130,7 @@ public abstract class EffectWidget : MonoBehaviour
 		SetBlocksRaycasts(false);
 
 		DOTween.Kill(mCanvasGroup);
-		gameObject.transform.DOLocalMove(new Vector2(gameObject.transform.localPosition.x, -mCanvasScaler.sizeDelta.y), duration).
+		gameObject.transform.DOLocalMove(new Vector2(gameObject.transform.localPosition.x, -mCanvasRect.sizeDelta.y), duration).
 			SetEase(ease).
 			OnComplete(() =>
 			{

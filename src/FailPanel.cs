@@ -58,7 +58,7 @@ public class FailPanel : EffectWidget
         else
             go_Skip.SetActive(false);
 
-        go_Skip.gameObject.AddComponent<CustomButton>();
+        go_Skip.AddComponent<CustomButton>();
         go_Skip.GetComponent<Button>().onClick.AddListener(OnSkipClick);
     }
 

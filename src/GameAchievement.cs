@@ -106,7 +106,7 @@ public class GameAchievement : Singleton<GameAchievement>
         if (Social.localUser.authenticated)
         {
             // Reports the stored best endless score, not the current run.
-            Social.ReportScore((long)LevelManager.Instance.GetBestEndlessScore(), "endlessTopScore",
+            Social.ReportScore(LevelManager.Instance.GetBestEndlessScore(), "endlessTopScore",
                 (bool success) =>
                 {
                     if (success)

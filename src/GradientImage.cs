@@ -65,8 +65,8 @@ public class GradientImage : MonoBehaviour
         ColorIndex = 0;
 
         Debug.Log("curentColorIndex" + ColorIndex);
-        Gradient mColor = GradientArray[ColorIndex];
-        GradientColorKey[] colors = mColor.colorKeys;
+        Gradient gradient = GradientArray[ColorIndex];
+        GradientColorKey[] colors = gradient.colorKeys;
 
         // Reads the existing block first so properties not set here are kept.
         mMeshRender.GetPropertyBlock(mpb);
@@ -123,8 +123,8 @@ public class GradientImage : MonoBehaviour
         ColorIndex = colorNo;
 
         Debug.Log("curentColorIndex" + ColorIndex);
-        Gradient mColor = GradientArray[ColorIndex];
-        GradientColorKey[] colors = mColor.colorKeys;
+        Gradient gradient = GradientArray[ColorIndex];
+        GradientColorKey[] colors = gradient.colorKeys;
 
         yield return new WaitForFixedUpdate();
 

@@ -38,7 +38,7 @@ public class HandlePanel : EffectWidget
     //var
     private Vector2 savePos = Vector2.zero; //p_toush的位置坐标 
     float euler_y;
-    Vector3 po = Vector3.zero;
+    Vector3 orientationEuler = Vector3.zero;
 
     /// <summary>
     /// canTouch follows the enabled state, so events arriving while disabled are ignored.
@@ -135,15 +135,13 @@ public class HandlePanel : EffectWidget
             isDraging = true;
         }
 
-        Vector2 join = Rect_Rocker.anchoredPosition;
-
         euler_y = UGUITools.GetAngleMin(Rect_BG_Rocker.anchoredPosition + Vector2.up,
             Rect_BG_Rocker.anchoredPosition, rect.anchoredPosition);
         // GetAngleMin measures from the up direction; minus 90 gives the yaw used for the player
         // orientation.
-        po.y = euler_y - 90;
+        orientationEuler.y = euler_y - 90;
 
-        Player_Orientation = Quaternion.Euler(po);
+        Player_Orientation = Quaternion.Euler(orientationEuler);
 
         OnMoveAngle?.Invoke(Player_Orientation);     //返回玩家角度
 
@@ -152,8 +150,8 @@ public class HandlePanel : EffectWidget
         // finger: base (0,0), finger (300,0), max 150 puts the base at (150,0).
         if (haveMaxDistance && Vector2.Distance(Rect_BG_Rocker.anchoredPosition, point) > maxDistance)
         {
-            Vector2 dir = Rect_BG_Rocker.anchoredPosition;
-            Rect_BG_Rocker.anchoredPosition = point - Vector2.ClampMagnitude(point - dir, maxDistance);
+            Vector2 basePos = Rect_BG_Rocker.anchoredPosition;
+            Rect_BG_Rocker.anchoredPosition = point - Vector2.ClampMagnitude(point - basePos, maxDistance);
         }
         // Otherwise the base stays put and the knob is clamped to the radius instead.
         if (!haveMaxDistance && Vector2.Distance(Rect_BG_Rocker.anchoredPosition, point) > maxDistance)

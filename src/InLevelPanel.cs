@@ -47,7 +47,7 @@ public class InLevelPanel : EffectWidget
 		
 		// The listener is attached even while the button is hidden, so it works once
 		// CheckSkipByTime reveals it.
-		go.gameObject.AddComponent<CustomButton>();
+		go.AddComponent<CustomButton>();
 		go.GetComponent<Button>().onClick.AddListener(OnSkipClick);
 	}
 	
@@ -92,10 +92,10 @@ public class InLevelPanel : EffectWidget
 		CancelInvoke("CheckSkipByTime");
 		CandyUtils.FindGameObject(gameObject, "@ui:TapToFinish").SetActive(true);
 		
-		GameObject temp = CandyUtils.FindGameObject("Canvas", "HandlePanel");
-		if (temp)
+		GameObject handlePanelGO = CandyUtils.FindGameObject("Canvas", "HandlePanel");
+		if (handlePanelGO)
 		{
-			handelPanel = temp.GetComponent<HandlePanel>();
+			handelPanel = handlePanelGO.GetComponent<HandlePanel>();
 			// OnContinueClick removes itself on its first call, so this subscription lasts for one
 			// move.
 			handelPanel.OnMoveStart += OnContinueClick;

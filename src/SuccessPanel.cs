@@ -28,10 +28,10 @@ public class SuccessPanel : EffectWidget
 		// move arriving during the fade-out is ignored.
 		isShow = true;
 		
-		GameObject temp = CandyUtils.FindGameObject("Canvas", "HandlePanel");
-		if (temp)
+		GameObject handlePanelGO = CandyUtils.FindGameObject("Canvas", "HandlePanel");
+		if (handlePanelGO)
 		{
-			handelPanel = temp.GetComponent<HandlePanel>();
+			handelPanel = handlePanelGO.GetComponent<HandlePanel>();
 			handelPanel.OnMoveStart += OnContinueClick;
 		}
 		
