@@ -50,7 +50,7 @@ namespace DG.Tweening
             }
             float q = p - delay;
             int n = loops < 0 ? int.MaxValue : loops;
-            int c = duration > 0 ? (int)Math.Min(q / duration, (float)n) : (loops < 0 ? 0 : n);
+            int c = duration > 0 ? (int)Math.Min(q / duration, n) : (loops < 0 ? 0 : n);
             bool end = c >= n;
             if (end)
             {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     // A clip as prefab data lists it: "clips": {"Shot": {"length": 1.0, "events": [{"time": 0.4, "function": "Shot"}]}}
-    public partial class AnimatorClip
+    public partial class AnimationClip
     {
         public float length;
         public List<AnimationEvent> events = new List<AnimationEvent>();
@@ -24,13 +24,13 @@ namespace UnityEngine
 
     public partial class Animator : Behaviour
     {
-        public Dictionary<string, AnimatorClip> clips = new Dictionary<string, AnimatorClip>();
+        public Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
         // Optional transitions from prefab data: "boolStates": {"Die=false": "player@Reborn"} plays that state when SetBool changes Die to false
         public Dictionary<string, string> boolStates = new Dictionary<string, string>();
 
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         string state, pendingState;
-        AnimatorClip clip;
+        AnimationClip clip;
         float time;
         int nextEvent, generation;
 
